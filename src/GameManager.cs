@@ -506,12 +506,12 @@ public class GameManager : MonoBehaviour
     private void BackToMap(bool displayLevelUp = false)
     {
         _backToMapDisplayLevelUp = displayLevelUp;
-        // Winning the last Boss or Default level shows the ending comic and halts the return to
+        // Winning the last Boss or Normal level shows the ending comic and halts the return to
         // the map. ContinueBackToMap below then does nothing until HaltBackToMap(false) is called.
         if (CurrentLevel.LevelId == Instance.GameSetup.Database.Levels.Length - 1 && _wonGame)
         {
             if (CurrentLevel.LevelType == MapPoint.MapPointInfo.levelType.Boss ||
-                CurrentLevel.LevelType == MapPoint.MapPointInfo.levelType.Default)
+                CurrentLevel.LevelType == MapPoint.MapPointInfo.levelType.Normal)
             {
                 print("All levels beaten!!!");
                 if (UIManager.Instance)
@@ -565,11 +565,11 @@ public class GameManager : MonoBehaviour
     /// Takes the Ai of the first entry whose Level exceeds the current LevelId, so the table must
     /// be sorted by ascending Level. With entries (5, 1), (10, 2), (20, 3) and LevelId 7, the
     /// result is 2. If no entry exceeds LevelId, the last entry's Ai is used; an empty table gives
-    /// 0. Only Default and Infinite levels are overwritten.
+    /// 0. Only Normal and Infinite levels are overwritten.
     /// </summary>
     private void SetAI()
     {
-        if (CurrentLevel.LevelType == MapPoint.MapPointInfo.levelType.Default ||
+        if (CurrentLevel.LevelType == MapPoint.MapPointInfo.levelType.Normal ||
             CurrentLevel.LevelType == MapPoint.MapPointInfo.levelType.Infinite)
         {
             var level = 0;
@@ -686,7 +686,7 @@ public class GameManager : MonoBehaviour
         var goldReward = (infiniteLevel+1) * _gameSetup.ExperienceByInfinite;
         var gemsReward = _gameSetup.BaseGemsByInfinite;
 
-        if (_gameSetup.GoldByInfiniteMode == GameSetup.rewardByMode.Flat)
+        if (_gameSetup.GoldByInfiniteMode == GameSetup.rewardByMode.Constant)
         {
             expReward += _gameSetup.GoldByInfinite;
         }
@@ -695,7 +695,7 @@ public class GameManager : MonoBehaviour
             expReward += infiniteLevel*_gameSetup.GoldByInfinite;
         }
 
-        if (_gameSetup.GemsByInfiniteMode == GameSetup.rewardByMode.Flat)
+        if (_gameSetup.GemsByInfiniteMode == GameSetup.rewardByMode.Constant)
         {
             gemsReward += _gameSetup.GemsByInfinite;
         }
@@ -1180,10 +1180,10 @@ public class GameManager : MonoBehaviour
 
         // Out-of-range ids fall back to white. With the player's own gear the saved skin color
         // replaces this.
-        if (_gameSetup.DefaultSkinColor.BlockColorId < _gameSetup.ColorPickerSkinList.Length &&
-            _gameSetup.DefaultSkinColor.BlockColorId > -1)
+        if (_gameSetup.DefaultSkinColor.ColorIndex < _gameSetup.ColorPickerSkinList.Length &&
+            _gameSetup.DefaultSkinColor.ColorIndex > -1)
         {
-            skinColor = _gameSetup.ColorPickerSkinList[_gameSetup.DefaultSkinColor.BlockColorId];
+            skinColor = _gameSetup.ColorPickerSkinList[_gameSetup.DefaultSkinColor.ColorIndex];
         }
 
         if (CustomEquipment == null)
@@ -1872,7 +1872,7 @@ public class GameManager : MonoBehaviour
                     playerLevelUp = true;
                 }
                 Debug.Log("Final Level Reward With Boost Skill Multiplier (Exp: " + exp + ", Gold: " + gold + ", Gems: " + gems + ")");
-                if (CurrentLevel.LevelType == MapPoint.MapPointInfo.levelType.Default ||
+                if (CurrentLevel.LevelType == MapPoint.MapPointInfo.levelType.Normal ||
                     CurrentLevel.LevelType == MapPoint.MapPointInfo.levelType.Boss)
                 {
                     print("Stars Score: " + 0 + ", Gold: " + 0);
@@ -2401,7 +2401,7 @@ public class GameManager : MonoBehaviour
         else
         {
             _currentCheckAdsFrequency = _checkAdsFrequency;
-            _adsAvailable = AdsManager.Instance.IsReadyRewardedVideo();
+            _adsAvailable = AdsManager.instance.IsReadyRewardedVideo();
         }
 
         if (_adRewardSuccess)

@@ -21,6 +21,7 @@ public class GameSetup : ScriptableObject
         Archer = 8,
         Mage = 16,
         Fighter = 32,
+        male = 64,
     }
 
     [System.Serializable]
@@ -353,9 +354,9 @@ public class GameSetup : ScriptableObject
     [SerializeField] private StatsUpgrade _equipmentStatsIncrementByLevel;
 
     [Space]
-    [SerializeField] private ColorPickerData _defaultSkinColor;
-    [SerializeField] private ColorPickerData _defaultEquipmentColor;
-    [SerializeField] private ColorPickerData _defaultHairColor;
+    [SerializeField] private FileSelectionManager.ColorData _defaultSkinColor;
+    [SerializeField] private FileSelectionManager.ColorData _defaultEquipmentColor;
+    [SerializeField] private FileSelectionManager.ColorData _defaultHairColor;
     [SerializeField] private ColorBlocksBuilder.ColorGroup[] _colorPickerColors;
     [SerializeField] private ColorBlocksBuilder.ColorGroup[] _colorPickerSkinColors;
     [SerializeField] private StatsUpgrade _statsCap;
@@ -813,12 +814,12 @@ public class GameSetup : ScriptableObject
         set { _player2CPU = value; }
     }
 
-    public ColorPickerData DefaultSkinColor
+    public FileSelectionManager.ColorData DefaultSkinColor
     {
         get { return _defaultSkinColor; }
     }
 
-    public ColorPickerData DefaultEquipmentColor
+    public FileSelectionManager.ColorData DefaultEquipmentColor
     {
         get { return _defaultEquipmentColor; }
     }
@@ -873,7 +874,7 @@ public class GameSetup : ScriptableObject
         get { return _gemsByBoss; }
     }
 
-    public ColorPickerData DefaultHairColor
+    public FileSelectionManager.ColorData DefaultHairColor
     {
         get { return _defaultHairColor; }
     }

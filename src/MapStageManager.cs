@@ -111,9 +111,9 @@ public class MapStageManager : MonoBehaviour
 					gems = setup.BaseGemsByLevel;
 					// Normal levels count apart from bosses. With ExperienceByLevel 10 the third
 					// normal level gives 30 xp; in Multiply mode its gold is base + 2 ×
-					// GoldByLevel, while Add mode gives the same flat bonus to every level.
+					// GoldByLevel, while Constant mode gives the same flat bonus to every level.
 					xp = challengerMetion * setup.ExperienceByLevel;
-					if (setup.GoldByLevelMode == GameSetup.rewardByMode.Add)
+					if (setup.GoldByLevelMode == GameSetup.rewardByMode.Constant)
 					{
 						gold += setup.GoldByLevel;
 					}
@@ -122,7 +122,7 @@ public class MapStageManager : MonoBehaviour
 						gold += (challengerMetion - 1) * setup.GoldByLevel;
 					}
 
-					if (setup.GemsByLevelMode == GameSetup.rewardByMode.Add)
+					if (setup.GemsByLevelMode == GameSetup.rewardByMode.Constant)
 					{
 						gems += setup.GemsByLevel;
 					}
@@ -139,7 +139,7 @@ public class MapStageManager : MonoBehaviour
 					// Bosses follow the same rule with their own counter and boss settings. Other
 					// level types keep zero rewards.
 					xp = bosses * setup.ExperienceByBoss;
-					if (setup.GoldByBossMode == GameSetup.rewardByMode.Add)
+					if (setup.GoldByBossMode == GameSetup.rewardByMode.Constant)
 					{
 						gold += setup.GoldByBoss;
 					}
@@ -148,7 +148,7 @@ public class MapStageManager : MonoBehaviour
 						gold += (bosses - 1) * setup.GoldByBoss;
 					}
 
-					if (setup.GemsByBossMode == GameSetup.rewardByMode.Add)
+					if (setup.GemsByBossMode == GameSetup.rewardByMode.Constant)
 					{
 						gems += setup.GemsByBoss;
 					}
