@@ -1,0 +1,29 @@
+// Stand-in for the Unity engine (UnityEngine): CanvasGroup, the alpha / interactable / blocksRaycasts switches of a UI subtree.
+namespace UnityEngine
+{
+    public sealed class CanvasGroup : Behaviour
+    {
+        [SerializeField] private float m_Alpha = 1f;
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private bool m_BlocksRaycasts = true;
+
+        /// <summary>Opacity, kept within [0, 1].</summary>
+        public float alpha
+        {
+            get { return m_Alpha; }
+            set { m_Alpha = Mathf.Clamp01(value); }
+        }
+
+        public bool interactable
+        {
+            get { return m_Interactable; }
+            set { m_Interactable = value; }
+        }
+
+        public bool blocksRaycasts
+        {
+            get { return m_BlocksRaycasts; }
+            set { m_BlocksRaycasts = value; }
+        }
+    }
+}

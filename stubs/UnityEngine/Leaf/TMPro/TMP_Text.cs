@@ -1,0 +1,21 @@
+// Stand-in for the Unity engine (TMPro): TMP_Text and TextMeshProUGUI, UI text holding its string.
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public abstract class TMP_Text : Graphic
+    {
+        [SerializeField] private string m_text = "";
+
+        public string text
+        {
+            get { return m_text; }
+            set { m_text = value ?? ""; }
+        }
+    }
+
+    public class TextMeshProUGUI : TMP_Text
+    {
+    }
+}
