@@ -33,7 +33,7 @@ public class ControlsScript : MonoBehaviour
     private ControlsScript _opponent;
     private readonly List<LiveSkill> _skills = new List<LiveSkill>();
     private InputReferences[] _inputReferences = new InputReferences[0];
-    private readonly bool[] _pressed = new bool[5];
+    private readonly bool[] _pressed = new bool[6];
     private float _horizontal;
     private float _vertical;
     private float _blockDuration;

@@ -5,6 +5,8 @@ using UnityEngine;
 /// <summary>The fight buttons a move's buttonExecution names and the engine polls.</summary>
 public enum ButtonPress
 {
+    // Axis references carry None, so an AI answering a button poll is never asked on an axis poll.
+    None,
     Button1,
     Button2,
     Button3,
