@@ -454,7 +454,7 @@ public class FileSelectionManager : MonoBehaviour
         }
         else if (_customizationPhase == customizationPhase.Accessory)
         {
-            _customizationPhase = customizationPhase.Armor;
+            _customizationPhase = customizationPhase.Helmet;
             _equipmentColorPickerContainerAnim.SetBool("Open", false);
             ColorEquipment(delay);
         }

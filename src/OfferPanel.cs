@@ -110,7 +110,7 @@ public class OfferPanel : MonoBehaviour
     public void Buy()
     {
         // You can not buy the same offer twice today. Next day a new offer will be available
-        if (SaveManager.Instance.GameData.LastOfferPurchase >= PlayFabManager.Instance.Time)
+        if (SaveManager.Instance.GameData.LastOfferPurchase >= PlayFabManager.Instance.Time.Date)
         {
             return;
         }
@@ -178,7 +178,7 @@ public class OfferPanel : MonoBehaviour
                     }
                     else if (min < 10)
                     {
-                        _text = hours + ":0" + min + ":" + sec;
+                        _text = hours + ":0" + min + (sec < 10 ? ":0" : ":") + sec;
                     }
                     else if (sec < 10)
                     {
