@@ -183,7 +183,7 @@ static class GameSceneUI
         Wiring.Set(offer, "_currentOfferButtonIcon", offerButton.gameObject.AddComponent<Image>());
         Wiring.Set(map, "_offerPanel", offer);
 
-        GameObject shopObject = Wiring.Make("Shop", canvas, true, typeof(UIPanel), typeof(ShopManager));
+        GameObject shopObject = Wiring.Make("Shop", canvas, true, typeof(ShopManager), typeof(UIPanel));
         Transform content = Wiring.Make("ShopContent", shopObject.transform, false).transform;
         foreach (SaveDataUI.dataType type in new[] { SaveDataUI.dataType.Gold, SaveDataUI.dataType.Gems })
         {

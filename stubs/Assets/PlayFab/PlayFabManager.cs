@@ -43,10 +43,13 @@ public class PlayFabManager : MonoBehaviour
         get { return true; }
     }
 
-    /// <summary>Server time: the machine clock.</summary>
+    /// <summary>Stand-in API for tests: when set, the server clock reads this time instead of the machine clock.</summary>
+    public System.DateTime? FixedTime { get; set; }
+
+    /// <summary>Server time: the machine clock (or FixedTime when a test set one).</summary>
     public System.DateTime Time
     {
-        get { return System.DateTime.Now; }
+        get { return FixedTime ?? System.DateTime.Now; }
     }
 
     /// <summary>Multiplayer XP last pushed to the server, and how many pushes it received.</summary>

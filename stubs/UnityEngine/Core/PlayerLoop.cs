@@ -68,9 +68,11 @@ namespace UnityEngine
         {
             Lifecycle.s_Deferred.Clear();
             Lifecycle.s_DeferDepth = 0;
-            foreach (GameObject go in Lifecycle.s_SceneObjects.ToArray())
-                if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
-                    Lifecycle.DestroyNow(go);
+            // Repeated: objects made while others are destroyed (a singleton asked for in OnDisable) go too.
+            while (Lifecycle.s_SceneObjects.Exists(go => !go.m_Destroyed && go.m_Transform.m_Parent == null))
+                foreach (GameObject go in Lifecycle.s_SceneObjects.ToArray())
+                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
+                        Lifecycle.DestroyNow(go);
             Lifecycle.s_PendingDestroy.Clear();
             Lifecycle.s_SceneObjects.Clear();
             Lifecycle.s_Behaviours.Clear();

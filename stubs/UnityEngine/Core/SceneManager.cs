@@ -104,6 +104,8 @@ namespace UnityEngine.SceneManagement
                 return;
             Scene scene = s_Pending.Value;
             s_Pending = null;
+            // Destroys asked for before the load are done by then in Unity (they end their frame).
+            Lifecycle.ProcessDestroys();
             foreach (GameObject go in Lifecycle.s_SceneObjects.ToArray())
                 if (!go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_DontDestroyOnLoad)
                     Lifecycle.DestroyNow(go);
