@@ -1,3 +1,4 @@
+using AppAdvisory.Ads;
 using UnityEngine;
 using Xunit;
 
@@ -91,7 +92,8 @@ public class MapAndFightTests : GameTest
     }
 
     // Job 9: a three-star first win of Level 1 pays 20 + 20 gold, 1 + 1 gems, 30 + 20 experience;
-    // that reaches player level 2 (50 gold, 2 gems), unlocks Level 2 and stores the stars.
+    // that reaches player level 2 (50 gold, 2 gems), unlocks Level 2 and stores the stars; the
+    // third fight shows an ad.
     [Fact]
     public void WinningALevelPaysTheStarRewardUnlocksTheNextAndLevelsUp()
     {
@@ -110,5 +112,13 @@ public class MapAndFightTests : GameTest
         Assert.True(Flows.Shows("Level1/Star3"));
         Assert.Equal(1, SaveManager.Instance.GameData.MapLevel);
         Assert.Equal(3, SaveManager.Instance.GameData.LevelsData[0].Stars);
+
+        // An ad every third counted fight ending (GameSetup _adsFrequency 3): none after the second.
+        int videoAds = AdsManager.instance.VideoAdsShown;
+        Flows.FightLevel(1);
+        Flows.ContinueToMap();
+        Assert.Equal(videoAds, AdsManager.instance.VideoAdsShown);
+        Flows.FightLevel(1);
+        Assert.Equal(videoAds + 1, AdsManager.instance.VideoAdsShown);
     }
 }

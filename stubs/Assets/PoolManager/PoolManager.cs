@@ -59,12 +59,6 @@ namespace PathologicalGames
         private readonly Dictionary<Transform, int> _spawnCount = new Dictionary<Transform, int>();
         private readonly HashSet<Transform> _spawned = new HashSet<Transform>();
 
-        /// <summary>Instances currently spawned from this pool.</summary>
-        public int SpawnedCount
-        {
-            get { return _spawned.Count; }
-        }
-
         /// <summary>A despawned instance of the prefab if there is one, else a new instance (a child of
         /// the pool), placed and activated.</summary>
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot)

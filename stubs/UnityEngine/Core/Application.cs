@@ -113,104 +113,33 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Stored as PlayerPrefs.json in Application.persistentDataPath: written on Set*/Save, read on each Get*.</summary>
+    /// <summary>Stored as PlayerPrefs.json in Application.persistentDataPath: written on SetInt, read on each GetInt.</summary>
     public static class PlayerPrefs
     {
-        sealed class Store
-        {
-            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
-            public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
-        }
-
         static string FilePath
         {
             get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
         }
 
-        static Store Read()
+        static Dictionary<string, int> Read()
         {
             string path = FilePath;
             if (!File.Exists(path))
-                return new Store();
-            return JsonSerializer.Deserialize<Store>(File.ReadAllText(path)) ?? new Store();
-        }
-
-        static void Write(Store store)
-        {
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(store, new JsonSerializerOptions { WriteIndented = true }));
+                return new Dictionary<string, int>();
+            return JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(path)) ?? new Dictionary<string, int>();
         }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
             int value;
-            return Read().ints.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            float value;
-            return Read().floats.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            string value;
-            return Read().strings.TryGetValue(key, out value) ? value : defaultValue;
+            return Read().TryGetValue(key, out value) ? value : defaultValue;
         }
 
         public static void SetInt(string key, int value)
         {
-            Store store = Read();
-            Remove(store, key);
-            store.ints[key] = value;
-            Write(store);
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Store store = Read();
-            Remove(store, key);
-            store.floats[key] = value;
-            Write(store);
-        }
-
-        public static void SetString(string key, string value)
-        {
-            Store store = Read();
-            Remove(store, key);
-            store.strings[key] = value ?? "";
-            Write(store);
-        }
-
-        public static bool HasKey(string key)
-        {
-            Store store = Read();
-            return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Store store = Read();
-            Remove(store, key);
-            Write(store);
-        }
-
-        public static void DeleteAll()
-        {
-            Write(new Store());
-        }
-
-        public static void Save()
-        {
-            Write(Read());
-        }
-
-        static void Remove(Store store, string key)
-        {
-            store.ints.Remove(key);
-            store.floats.Remove(key);
-            store.strings.Remove(key);
+            Dictionary<string, int> ints = Read();
+            ints[key] = value;
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(ints, new JsonSerializerOptions { WriteIndented = true }));
         }
     }
 }

@@ -30,11 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceID;
-        }
-
         public override int GetHashCode()
         {
             return m_InstanceID;

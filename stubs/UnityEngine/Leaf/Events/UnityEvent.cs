@@ -53,11 +53,6 @@ namespace UnityEngine.Events
             RuntimeCalls.Remove(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            RuntimeCalls.Clear();
-        }
-
         /// <summary>Persistent calls first (a destroyed target is skipped), then the runtime listeners, each list as it was when Invoke began.</summary>
         protected void InvokeCalls(object[] args, Action<Delegate> invokeRuntime)
         {

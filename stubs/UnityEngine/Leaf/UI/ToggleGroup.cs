@@ -42,18 +42,5 @@ namespace UnityEngine.UI
                 }
             }
         }
-
-        /// <summary>The members that are on.</summary>
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            _toggles.RemoveAll(t => t == null);
-            return _toggles.FindAll(t => t.isOn);
-        }
-
-        public bool AnyTogglesOn()
-        {
-            _toggles.RemoveAll(t => t == null);
-            return _toggles.Exists(t => t.isOn);
-        }
     }
 }
