@@ -58,8 +58,7 @@ public class CharacterCreationTests : GameTest
         Run("ColorPickerNextButton.OnPointerClick");
         Assert.Equal("Accessory", Text("ColorPickerTitle"));
 
-        // SLIP (FileSelectionManager.cs PreviousCustomization, Accessory branch): it sets Armor, so the
-        // forward step lands on Accessory again; see /work/notes/tests-status.md.
+        // Back from Accessory must land on Armor, not reopen Accessory.
         Run("BackButton.OnPointerClick", "wait 1");
         Assert.Equal("Armor", Text("ColorPickerTitle"));
         Run("BackButton.OnPointerClick", "wait 1");

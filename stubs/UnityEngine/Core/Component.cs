@@ -79,7 +79,7 @@ namespace UnityEngine
                 throw new NullReferenceException("routine is null");
             if (m_Destroyed || m_GameObject == null || !m_GameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("StartCoroutine refused: '" + name + "' is inactive.");
                 return null;
             }
             return Coroutines.Start(this, routine);

@@ -174,7 +174,7 @@ namespace UnityEngine
                 return;
             if (IsAsset(obj))
             {
-                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+                Debug.LogError("Destroy refused: a loaded asset is not a scene object.");
                 return;
             }
             if (!s_PendingDestroy.Contains(obj))
@@ -204,7 +204,7 @@ namespace UnityEngine
             }
             if (obj is Transform)
             {
-                Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. Destroy the GameObject instead.");
+                Debug.LogError("Destroy refused: the Transform of '" + obj.name + "' goes with its GameObject.");
                 return;
             }
             var component = obj as Component;

@@ -85,7 +85,7 @@ namespace UnityEngine
                 return;
             if (go.transform.parent != null)
             {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                Debug.LogWarning("DontDestroyOnLoad ignored: the object is not a root object.");
                 return;
             }
             go.m_DontDestroyOnLoad = true;

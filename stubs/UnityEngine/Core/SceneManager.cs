@@ -53,7 +53,7 @@ namespace UnityEngine.SceneManagement
             int index = s_BuildScenes.IndexOf(sceneName);
             if (index < 0)
             {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError("LoadScene: no build scene named '" + sceneName + "'.");
                 return;
             }
             Load(new Scene { m_Name = sceneName, m_BuildIndex = index });
@@ -63,7 +63,7 @@ namespace UnityEngine.SceneManagement
         {
             if (sceneBuildIndex < 0 || sceneBuildIndex >= s_BuildScenes.Count)
             {
-                Debug.LogError("Cannot load scene: Invalid scene with build index: " + sceneBuildIndex);
+                Debug.LogError("LoadScene: no build scene with index " + sceneBuildIndex);
                 return;
             }
             Load(new Scene { m_Name = s_BuildScenes[sceneBuildIndex], m_BuildIndex = sceneBuildIndex });
