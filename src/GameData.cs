@@ -108,12 +108,7 @@ public class GameData
         _database = database;
         _levelProgress = levelProgress;
 
-        int levels = 0;
-        if (_database && _database.Levels != null)
-        {
-            levels = _database.Levels.Length;
-        }
-        FitLevelsData(levels);
+        FitLevelsData(_database ? _database.Levels.Length : 0);
 
         if (_equipmentColor.Length != 5)
         {
@@ -259,7 +254,7 @@ public class GameData
 
     private EquipmentData GetEquipment(int id)
     {
-        if (!_database || _database.Equipments == null || id < 0 || id >= _database.Equipments.Length)
+        if (!_database || id < 0 || id >= _database.Equipments.Length)
         {
             return null;
         }
@@ -268,7 +263,7 @@ public class GameData
 
     private int EquipmentId(EquipmentData equipment)
     {
-        if (!equipment || !_database || _database.Equipments == null)
+        if (!equipment || !_database)
         {
             return -1;
         }
@@ -512,7 +507,7 @@ public class GameData
     public Crystal GetEquipmentCrystal(EquipmentData equipment)
     {
         OwnedEquipment owned = GetOwned(EquipmentId(equipment));
-        if (owned == null || owned.Crystal <= 0 || !_database || _database.Crystals == null ||
+        if (owned == null || owned.Crystal <= 0 || !_database ||
             owned.Crystal > _database.Crystals.Length)
         {
             return null;
@@ -539,7 +534,7 @@ public class GameData
 
     private int CrystalIndex(Crystal crystal)
     {
-        if (!crystal || !_database || _database.Crystals == null)
+        if (!crystal || !_database)
         {
             return -1;
         }

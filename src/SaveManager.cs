@@ -212,10 +212,7 @@ public class SaveManager : MonoBehaviour
         gameData.Class = characterClass;
 
         StatsUpgrade upgrade = new StatsUpgrade();
-        if (_setup.StartPlayerUpgrade != null)
-        {
-            upgrade.AddUpgrade(_setup.StartPlayerUpgrade);
-        }
+        upgrade.AddUpgrade(_setup.StartPlayerUpgrade);
         gameData.Upgrade = upgrade;
 
         gameData.Skin = CopyColor(_setup.DefaultSkinColor);

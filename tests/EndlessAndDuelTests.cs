@@ -82,9 +82,9 @@ public class EndlessAndDuelTests : GameTest
     private void SetupEndless(int level, int strength, float healthArmorMultiplier)
     {
         Save.InfiniteLevel = level;
-        Flows.Seed(5);
+        Flows.Seed(6);
         GameManager.Instance.SetupInfiniteMode();
-        Flows.Seed(5);
+        Flows.Seed(6);
         StatsUpgrade expected = SaveManager.Instance.Setup.GenerateStats(strength, healthArmorMultiplier, true);
         StatsUpgrade stats = Level.Stats;
         Assert.Equal(new[] { expected.Health, expected.Damage, expected.Armor }, new[] { stats.Health, stats.Damage, stats.Armor });

@@ -138,7 +138,7 @@ public class ShopAndAdsTests : GameTest
         Assert.Equal("12:34:56", textAt(45296));
         Assert.Equal("10:05:30", textAt(36330));
         Assert.Equal("10:20:04", textAt(37204));
-        // Hours >= 10 with minutes and seconds under 10 (was "10:05:5", mended in OfferPanel.cs:181).
+        // Hours >= 10 with minutes and seconds both under 10: both get their leading zero.
         Assert.Equal("10:05:05", textAt(36305));
     }
 

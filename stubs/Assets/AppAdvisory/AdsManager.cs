@@ -1,5 +1,5 @@
 // Stand-in for AppAdvisory.Ads (the ads service): no network; every ad reports ready, a shown
-// rewarded video completes with success, and each shown ad is counted.
+// rewarded video completes with success, and shown videos are counted.
 using UnityEngine;
 
 namespace AppAdvisory.Ads
@@ -26,7 +26,6 @@ namespace AppAdvisory.Ads
 
     public class AdsManager : Singleton<AdsManager>
     {
-        public int InterstitialsShown { get; private set; }
         public int VideoAdsShown { get; private set; }
         public int RewardedVideosShown { get; private set; }
 
@@ -47,7 +46,6 @@ namespace AppAdvisory.Ads
 
         public void ShowInterstitial()
         {
-            InterstitialsShown++;
         }
 
         public void ShowVideoAds()

@@ -8,11 +8,6 @@ namespace ControlFreak2
     {
         [SerializeField] private Sprite _sprite;
 
-        public Sprite Sprite
-        {
-            get { return _sprite; }
-        }
-
         public void SetSprite(Sprite sprite)
         {
             _sprite = sprite;

@@ -30,12 +30,8 @@ public class PhotonMultiplayerAPI : MultiplayerAPI
         }
     }
 
-    /// <summary>How many times the engine disconnected from a duel.</summary>
-    public int Disconnects { get; private set; }
-
     public override void Disconnect()
     {
-        Disconnects++;
         PhotonNetwork.LeaveRoom();
     }
 

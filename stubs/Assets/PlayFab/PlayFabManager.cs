@@ -52,9 +52,8 @@ public class PlayFabManager : MonoBehaviour
         get { return FixedTime ?? System.DateTime.Now; }
     }
 
-    /// <summary>Multiplayer XP last pushed to the server, and how many pushes it received.</summary>
+    /// <summary>Multiplayer XP last pushed to the server.</summary>
     public int PushedMultiplayerXP { get; private set; }
-    public int MultiplayerXPPushes { get; private set; }
 
     private void Load()
     {
@@ -107,7 +106,6 @@ public class PlayFabManager : MonoBehaviour
     /// <summary>Sends the save's multiplayer XP to the server.</summary>
     public void PushMultiplayerXP()
     {
-        MultiplayerXPPushes++;
         if (SaveManager.Instance)
         {
             PushedMultiplayerXP = SaveManager.Instance.GameData.MultiplayerXP;

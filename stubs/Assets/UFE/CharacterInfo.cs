@@ -57,8 +57,7 @@ public enum AIBehavior
 {
     Any,
     Aggressive,
-    Balanced,
-    Defensive
+    Balanced
 }
 
 [System.Serializable]

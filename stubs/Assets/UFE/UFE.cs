@@ -1,6 +1,6 @@
 // Stand-in for UFE (the fighting engine): the static engine API the game calls: events, config,
-// player/CPU/stage selection, controllers, pause, music and sound (recorded), the network-game entry
-// and the engine's random generator. The fight itself is in UFEFight.cs.
+// player/CPU/stage selection, controllers, pause, music and sound (nothing plays; the volumes are
+// kept), the network-game entry and the engine's random generator. The fight itself is in UFEFight.cs.
 using UnityEngine;
 
 public static partial class UFE
@@ -79,13 +79,8 @@ public static partial class UFE
         get { return PhotonMultiplayerAPI.Instance; }
     }
 
-    // Recorded audio (the stand-in plays nothing).
-    public static AudioClip MusicClip { get; private set; }
-    public static bool IsMusicPlaying { get; private set; }
     public static float MusicVolume { get; private set; } = 1f;
     public static float SoundFXVolume { get; private set; } = 1f;
-    public static AudioClip LastSound { get; private set; }
-    public static int SoundsPlayed { get; private set; }
 
     public static void SetPlayer1(CharacterInfo player1)
     {
@@ -178,13 +173,10 @@ public static partial class UFE
 
     public static void PlayMusic(AudioClip music)
     {
-        MusicClip = music;
-        IsMusicPlaying = music != null;
     }
 
     public static void StopMusic()
     {
-        IsMusicPlaying = false;
     }
 
     public static void SetMusicVolume(float volume)
@@ -199,8 +191,6 @@ public static partial class UFE
 
     public static void PlaySound(AudioClip sound)
     {
-        LastSound = sound;
-        SoundsPlayed++;
     }
 
     /// <summary>

@@ -47,11 +47,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-
-        public override string ToString()
-        {
-            return width + " x " + height;
-        }
     }
 
     public static class Screen

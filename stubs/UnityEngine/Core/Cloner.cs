@@ -10,7 +10,7 @@ namespace UnityEngine
         internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
         {
             if (original == null)
-                throw new ArgumentException("The Object you want to instantiate is null.");
+                throw new ArgumentException("Instantiate needs an object to copy.");
             var map = new Dictionary<Object, Object>();
             GameObject sourceRoot = original as GameObject ?? (original as Component)?.m_GameObject;
             if (sourceRoot == null)

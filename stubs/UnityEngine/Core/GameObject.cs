@@ -12,10 +12,6 @@ namespace UnityEngine
         internal bool m_IsAsset;
         internal bool m_DontDestroyOnLoad;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, Type.EmptyTypes)
         {
         }

@@ -11,11 +11,6 @@ namespace UnityEngine
     /// <summary>Enums are written as numbers (read as numbers or names); Unity object references are written as null and not read.</summary>
     public static class JsonUtility
     {
-        public static string ToJson(object obj)
-        {
-            return ToJson(obj, false);
-        }
-
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null)
@@ -31,16 +26,9 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json)
         {
-            return (T)FromJson(json, typeof(T));
-        }
-
-        public static object FromJson(string json, Type type)
-        {
-            if (typeof(Object).IsAssignableFrom(type))
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + "'.");
-            object result = Serializer.New(type);
+            object result = Serializer.New(typeof(T));
             FromJsonOverwrite(json, result);
-            return result;
+            return (T)result;
         }
 
         /// <summary>Sets the fields present in the JSON; others keep their values.</summary>

@@ -130,13 +130,12 @@ namespace UnityEngine
         public static float fixedDeltaTime
         {
             get { return s_FixedDeltaTime; }
-            set { s_FixedDeltaTime = Math.Max(0.0001f, value); }
         }
 
         public static float timeScale
         {
             get { return s_TimeScale; }
-            set { s_TimeScale = Math.Max(0f, value); }
+            set { s_TimeScale = value; }
         }
 
         public static int frameCount

@@ -7,7 +7,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    /// <summary>Loads &lt;Root&gt;/&lt;path&gt;.json (format: see the project's conventions), one cached object per path.
+    /// <summary>Loads &lt;Root&gt;/&lt;path&gt;.json (a "$type" and the serialized fields by name), one cached object per path.
     /// Missing art (Sprite, Texture, Texture2D, Material, AudioClip, RuntimeAnimatorController) loads as a blank placeholder.</summary>
     public static class Resources
     {

@@ -28,29 +28,9 @@ namespace UnityEngine.Events
         /// <summary>The argument types a persistent method may take (besides taking none).</summary>
         protected abstract Type[] ArgumentTypes { get; }
 
-        /// <summary>Stand-in API: stores the delegate's target (a UnityEngine.Object) and method name as a persistent call.</summary>
-        protected void AddPersistentCall(Delegate call)
-        {
-            if (call == null)
-            {
-                throw new ArgumentNullException(nameof(call));
-            }
-            Object target = call.Target as Object;
-            if ((object)target == null)
-            {
-                throw new ArgumentException("A persistent call needs an instance method of a UnityEngine.Object; got " + call.Method.Name + ".");
-            }
-            PersistentCalls.Add(new PersistentCall { target = target, methodName = call.Method.Name });
-        }
-
         protected void AddCall(Delegate call)
         {
             RuntimeCalls.Add(call);
-        }
-
-        protected void RemoveCall(Delegate call)
-        {
-            RuntimeCalls.Remove(call);
         }
 
         /// <summary>Persistent calls first (a destroyed target is skipped), then the runtime listeners, each list as it was when Invoke began.</summary>
@@ -161,11 +141,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { AddCall(call); }
 
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
-
-        /// <summary>Stand-in API: wires call as a persistent (serialized) call, as the inspector does.</summary>
-        public void AddPersistentListener(UnityAction call) { AddPersistentCall(call); }
-
         public void Invoke()
         {
             InvokeCalls(null, call => ((UnityAction)call)());
@@ -181,14 +156,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
 
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
-
-        /// <summary>Stand-in API: wires call as a persistent (serialized) call, as the inspector does.</summary>
-        public void AddPersistentListener(UnityAction<T0> call) { AddPersistentCall(call); }
-
-        /// <summary>Stand-in API: wires a method taking no arguments as a persistent call.</summary>
-        public void AddPersistentListener(UnityAction call) { AddPersistentCall(call); }
-
         public void Invoke(T0 arg0)
         {
             InvokeCalls(new object[] { arg0 }, call => ((UnityAction<T0>)call)(arg0));
@@ -203,14 +170,6 @@ namespace UnityEngine.Events
         protected override Type[] ArgumentTypes { get { return s_ArgumentTypes; } }
 
         public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-
-        /// <summary>Stand-in API: wires call as a persistent (serialized) call, as the inspector does.</summary>
-        public void AddPersistentListener(UnityAction<T0, T1> call) { AddPersistentCall(call); }
-
-        /// <summary>Stand-in API: wires a method taking no arguments as a persistent call.</summary>
-        public void AddPersistentListener(UnityAction call) { AddPersistentCall(call); }
 
         public void Invoke(T0 arg0, T1 arg1)
         {

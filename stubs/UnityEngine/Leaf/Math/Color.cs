@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Color, an RGBA colour of floats in 0..1.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -31,18 +30,13 @@ namespace UnityEngine
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-        public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
+        public static Color yellow { get { return new Color(1f, 1f, 0f, 1f); } }
 
         /// <summary>Linear interpolation of all four channels, t clamped to [0, 1].</summary>
         public static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Quaternion, a rotation (x, y, z, w); the rotation maths lives in Transform.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -21,10 +20,5 @@ namespace UnityEngine
         }
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
-        }
     }
 }

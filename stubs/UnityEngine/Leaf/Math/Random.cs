@@ -24,11 +24,10 @@ namespace UnityEngine
 
             internal static State FromSeed(int seed)
             {
-                uint a = (uint)seed;
-                uint b = a * 1812433253u + 1u;
-                uint c = b * 1812433253u + 1u;
-                uint d = c * 1812433253u + 1u;
-                return new State(a, b, c, d);
+                // Four words spread from the seed by odd multipliers; a is 0 only when b is 3, so the
+                // state is never all zero.
+                uint a = (uint)seed * 2654435769u + 1u;
+                return new State(a, a * 2246822519u + 3u, a * 3266489917u + 5u, a * 668265263u + 7u);
             }
 
             internal uint Next()
@@ -56,10 +55,10 @@ namespace UnityEngine
             _state = State.FromSeed(seed);
         }
 
-        /// <summary>A float in [0, 1], both ends included.</summary>
+        /// <summary>A float in [0, 1], both ends included (the top 24 bits of the next word).</summary>
         public static float value
         {
-            get { return (_state.Next() & 0x7FFFFFu) / (float)0x7FFFFF; }
+            get { return (_state.Next() >> 8) / (float)0xFFFFFF; }
         }
 
         /// <summary>A float in [minInclusive, maxInclusive].</summary>

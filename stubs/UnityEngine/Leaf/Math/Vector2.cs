@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Vector2, a 2D vector of floats.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -38,10 +37,5 @@ namespace UnityEngine
 
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
-        }
     }
 }

@@ -12,23 +12,14 @@ namespace UnityEngine.Purchasing
         Subscription,
     }
 
+    /// <summary>The stand-in store always starts, so it gives no reason.</summary>
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown,
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
         PaymentDeclined,
-        DuplicateTransaction,
-        Unknown,
     }
 
     public enum PurchaseProcessingResult
@@ -202,17 +193,11 @@ namespace UnityEngine.Purchasing
         }
 
         /// <summary>
-        /// A product this store does not hold fails with ProductUnavailable. Otherwise the purchase is
-        /// unpaid (OnPurchaseFailed with PaymentDeclined) unless a test approved it, in which case
-        /// ProcessPurchase is called.
+        /// The purchase is unpaid (OnPurchaseFailed with PaymentDeclined) unless a test approved it, in
+        /// which case ProcessPurchase is called.
         /// </summary>
         public void InitiatePurchase(Product product)
         {
-            if (product == null || Array.IndexOf(_products.all, product) < 0)
-            {
-                _listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
-                return;
-            }
             if (!StoreStandIn.TakeApproval())
             {
                 _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);

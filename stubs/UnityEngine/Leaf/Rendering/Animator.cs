@@ -10,7 +10,6 @@ namespace UnityEngine
         // Runtime state, keyed by parameter hash (StringToHash); triggers are bools that stay set until reset.
         private readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
         private readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
-        private readonly Dictionary<int, int> _integers = new Dictionary<int, int>();
         private readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
         private string _currentState;
 
@@ -27,7 +26,6 @@ namespace UnityEngine
                 m_Controller = value;
                 _bools.Clear();
                 _floats.Clear();
-                _integers.Clear();
                 _layerWeights.Clear();
                 _currentState = null;
             }
@@ -68,11 +66,6 @@ namespace UnityEngine
         public void SetFloat(int id, float value) { _floats[id] = value; }
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { float v; return _floats.TryGetValue(id, out v) ? v : 0f; }
-
-        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-        public void SetInteger(int id, int value) { _integers[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { int v; return _integers.TryGetValue(id, out v) ? v : 0; }
 
         /// <summary>Sets the trigger; it reads as true through GetBool until ResetTrigger.</summary>
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }

@@ -31,25 +31,11 @@ namespace UnityEngine
             set { m_Orthographic = value; }
         }
 
-        /// <summary>Half the view height in world units (orthographic).</summary>
-        public float orthographicSize
-        {
-            get { return m_OrthographicSize; }
-            set { m_OrthographicSize = value; }
-        }
-
-        /// <summary>Vertical view angle in degrees (perspective).</summary>
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
-
         /// <summary>
         /// Pixel position of a world point on Screen.width x Screen.height, origin bottom-left; z is the
         /// distance in front of the camera. The stand-in camera looks along +z from its position without
-        /// rotation: orthographic maps orthographicSize world units to half the screen height, perspective
-        /// divides by the depth with fieldOfView as the vertical angle.
+        /// rotation: orthographic maps m_OrthographicSize world units to half the screen height, perspective
+        /// divides by the depth with m_FieldOfView as the vertical angle.
         /// </summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {

@@ -1,11 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine): RenderSettings (ambient light, fog, skybox) and FogMode, kept as plain values.
 namespace UnityEngine
 {
+    /// <summary>Linear is the unset value, so a game that sets Exponential can be seen to.</summary>
     public enum FogMode
     {
-        Linear = 1,
-        Exponential = 2,
-        ExponentialSquared = 3,
+        Linear,
+        Exponential,
     }
 
     public sealed class RenderSettings : Object
@@ -14,15 +14,15 @@ namespace UnityEngine
         {
         }
 
-        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+        public static Color ambientLight { get; set; }
 
         public static bool fog { get; set; }
 
-        public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
+        public static Color fogColor { get; set; }
 
-        public static float fogDensity { get; set; } = 0.01f;
+        public static float fogDensity { get; set; }
 
-        public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+        public static FogMode fogMode { get; set; }
 
         public static Material skybox { get; set; }
     }

@@ -39,8 +39,8 @@ namespace UnityEngine
 
         /// <summary>
         /// This renderer's own material: on first access (and whenever the assigned material is not one
-        /// this renderer made) the shared material is copied into a new "(Instance)" material, which is
-        /// assigned and returned from then on. Setting it assigns the material as is.
+        /// this renderer made) the shared material is copied into a new material of the same name, which
+        /// is assigned and returned from then on. Setting it assigns the material as is.
         /// </summary>
         public Material material
         {
@@ -53,7 +53,6 @@ namespace UnityEngine
                 if (!ReferenceEquals(m_Material.m_InstanceOwner, this))
                 {
                     Material instance = new Material(m_Material);
-                    instance.name = m_Material.name + " (Instance)";
                     instance.m_InstanceOwner = this;
                     m_Material = instance;
                 }

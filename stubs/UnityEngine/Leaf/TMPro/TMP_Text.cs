@@ -6,12 +6,12 @@ namespace TMPro
 {
     public abstract class TMP_Text : Graphic
     {
-        [SerializeField] private string m_text = "";
+        [SerializeField] private string _text = "";
 
         public string text
         {
-            get { return m_text; }
-            set { m_text = value ?? ""; }
+            get { return _text; }
+            set { _text = value ?? ""; }
         }
     }
 

@@ -13,7 +13,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private float m_MinValue = 0f;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers = false;
         [SerializeField] private float m_Value = 0f;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
@@ -45,25 +44,10 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>When set, the value is rounded to whole numbers.</summary>
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set
-            {
-                if (m_WholeNumbers == value)
-                {
-                    return;
-                }
-                m_WholeNumbers = value;
-                Set(m_Value);
-            }
-        }
-
-        /// <summary>Clamped into [minValue, maxValue] (rounded with wholeNumbers); a change raises onValueChanged.</summary>
+        /// <summary>Clamped into [minValue, maxValue]; a change raises onValueChanged.</summary>
         public float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value); }
         }
 
@@ -76,10 +60,6 @@ namespace UnityEngine.UI
         private void Set(float input)
         {
             float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-            {
-                newValue = Mathf.Round(newValue);
-            }
             if (m_Value == newValue)
             {
                 return;
