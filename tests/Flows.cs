@@ -62,7 +62,6 @@ public static class Flows
         Until(() => Shows("Panel(Clone)"), 90, "hopeless boss comic", "press Button1");
         // A comic page ignores taps while it fades (its text counter still moves), so one a second.
         Run("press Horizontal 0", "wait 1");
-        DropUnreadPresses();
         Until(() => !Shows("Panel(Clone)"), 10, "map", "Panel(Clone).Next", "wait 0.5");
         Until(() => Shows("Level1"), 5, "map nodes");
     }
@@ -84,22 +83,6 @@ public static class Flows
         Until(() => Shows("WinPanel"), maxSeconds, "fight result", "press Button1");
         // The result counters count up to their values.
         Run("press Horizontal 0", "wait 2");
-        DropUnreadPresses();
-    }
-
-    /// <summary>
-    /// The touch controls keep a press until a fight reads it, so a press made as a fight ended
-    /// would fire in the next fight: drop those.
-    /// </summary>
-    public static void DropUnreadPresses()
-    {
-        foreach (ControlFreak2.InputRig rig in Wiring.FindAll<ControlFreak2.InputRig>())
-        {
-            for (int button = 1; button <= 5; button++)
-            {
-                rig.ReadButton("Button" + button);
-            }
-        }
     }
 
     /// <summary>
@@ -138,20 +121,11 @@ public static class Flows
 
     /// <summary>
     /// (jobs 10-17 helper) On the map: taps node "Level{number}", starts its fight, closes the
-    /// boost offer and returns once the fight is on ("Fight!"); the player stands still (button
-    /// presses left unread by an earlier fight are dropped first).
+    /// boost offer and returns once the fight is on ("Fight!"); the player stands still.
     /// </summary>
     public static void StartLevelFight(int number, int seed = 1)
     {
         Seed(seed);
-        foreach (ControlFreak2.InputRig rig in Wiring.FindAll<ControlFreak2.InputRig>())
-        {
-            for (int button = 1; button <= 5; button++)
-            {
-                rig.ReadButton("Button" + button);
-            }
-        }
-
         Run("Level" + number + ".Interact", "MapManager.FightSelectedLevel", "wait 1");
         Until(() => Shows("BoostPanel"), 5, "boost panel");
         Run("BoostPanel.Close");

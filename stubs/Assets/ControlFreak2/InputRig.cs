@@ -10,10 +10,21 @@ namespace ControlFreak2
         private readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
         private readonly HashSet<string> _pressed = new HashSet<string>();
 
-        /// <summary>Presses a button ("Button1".."Button5"); the press is kept until it is read.</summary>
+        /// <summary>
+        /// Presses a button ("Button1".."Button5"); the press is kept until it is read. Hidden
+        /// controls cannot be pressed, and hiding them drops the presses not yet read.
+        /// </summary>
         public void PressButton(string name)
         {
-            _pressed.Add(name);
+            if (isActiveAndEnabled)
+            {
+                _pressed.Add(name);
+            }
+        }
+
+        private void OnDisable()
+        {
+            _pressed.Clear();
         }
 
         /// <summary>Sets an axis ("Horizontal", "Vertical"); it keeps its value until set again.</summary>
