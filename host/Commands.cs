@@ -28,7 +28,7 @@ public static class Commands
                 return;
     }
 
-    /// <summary>Runs one command line (echoed); false when it was `quit`.</summary>
+    /// <summary>Runs one command line (echoed); false when it was `quit` or the game asked to quit (Application.Quit).</summary>
     public static bool Run(string line)
     {
         line = line.Trim();
@@ -67,7 +67,8 @@ public static class Commands
             Console.Out.WriteLine("error: " + (e is HostError ? e.Message : Describe(e)));
         }
         Frame();
-        return true;
+        // As Unity's player does, the host ends once the game asks to quit.
+        return !Application.QuitRequested;
     }
 
     static void Frame()

@@ -138,18 +138,18 @@ public static class Wiring
         return owner;
     }
 
-    /// <summary>A persistent (inspector) call of target.method on the event, e.g. a button's onClick.</summary>
-    public static void Persist(UnityEventBase ev, UnityEngine.Object target, string method)
+    /// <summary>A persistent (inspector) call of target.method on the event, e.g. a button's onClick, with a fixed argument if given.</summary>
+    public static void Persist(UnityEventBase ev, UnityEngine.Object target, string method, object argument = null)
     {
         var calls = (List<PersistentCall>)Get(ev, "m_PersistentCalls");
-        calls.Add(new PersistentCall { target = target, methodName = method });
+        calls.Add(new PersistentCall { target = target, methodName = method, argument = argument });
     }
 
     /// <summary>A Button whose click (onClick) calls target.method, as wired in the inspector.</summary>
-    public static Button Button(string name, Transform parent, UnityEngine.Object target, string method)
+    public static Button Button(string name, Transform parent, UnityEngine.Object target, string method, object argument = null)
     {
         var button = Add<Button>(name, parent);
-        Persist(button.onClick, target, method);
+        Persist(button.onClick, target, method, argument);
         return button;
     }
 

@@ -10,6 +10,8 @@ public class BoostPanel : MonoBehaviour
 {
     [SerializeField] private Text[] _amountTexts = new Text[0];
     [SerializeField] private Text[] _priceTexts = new Text[0];
+    // The player's health bar: UIManager sets its range when the fight begins, before a boost is bought.
+    [SerializeField] private Slider _playerHealthBar;
 
     private void OnEnable()
     {
@@ -50,6 +52,8 @@ public class BoostPanel : MonoBehaviour
         CharacterInfo player = UFE.GetPlayer(1);
         player.lifePoints = (int) (player.lifePoints + player.lifePoints * boost.BoostAmount);
         player.currentLifePoints = player.lifePoints;
+        _playerHealthBar.maxValue = player.lifePoints;
+        _playerHealthBar.value = player.currentLifePoints;
 
         Close();
     }

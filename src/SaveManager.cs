@@ -266,8 +266,9 @@ public class SaveManager : MonoBehaviour
         }
         else
         {
-            // The colour mode was picked during customisation, on the data held before.
-            bool skinColorMode = _gameData.SkinColorMode;
+            // The colour mode was picked during customisation, on the data held before, unless
+            // that is another slot's (file selection loads every used slot to show it).
+            bool skinColorMode = (_loadedFileId < 0 || _loadedFileId == SaveFileId) && _gameData.SkinColorMode;
             _gameData = CreateGameData(characterClass);
             _gameData.SkinColorMode = skinColorMode;
             _loadedFileId = SaveFileId;
@@ -301,6 +302,14 @@ public class SaveManager : MonoBehaviour
 
     public void SaveColorMode(bool skinMode)
     {
+        // Picked for a new character: another slot's data held is left as it is.
+        if (_loadedFileId != SaveFileId)
+        {
+            _gameData = CreateGameData(_gameData.Class);
+            _loadedFileId = -1;
+            _savedGameData = null;
+        }
+
         _gameData.SkinColorMode = skinMode;
         Save(false);
     }

@@ -121,4 +121,19 @@ public class CharacterCreationTests : GameTest
         AssertSameRgb(new Color(0f, 1f, 1f), right.Color);
         Assert.True(SaveManager.Instance.GameData.SkinColorMode);
     }
+
+    // SaveManager.SaveClass: a new slot keeps the colour mode set for it, not that of another slot
+    // file selection loaded to show it.
+    [Fact]
+    public void ANewCharacterSavesItsOwnSkinColourMode()
+    {
+        Run("WelcomeScreen.Play", "SaveFile0.Select", "ClassCard(Clone).Pick", "SkinColorModeToggle.set_isOn true",
+            "ClassCard(Clone).Select", "wait 0.5", "GameManager.GoToFileSelection", "wait 0.5");
+        Run("SaveFile1.Select", "ClassCard(Clone).Select", "wait 0.5");
+        Assert.False(SaveManager.Instance.GameData.SkinColorMode);
+        Run("GameManager.GoToFileSelection", "wait 0.5", "SaveFile2.Select", "ClassCard(Clone).Pick",
+            "SkinColorModeToggle.set_isOn true", "ClassCard(Clone).Select", "wait 0.5");
+        Assert.True(SaveManager.Instance.GameData.SkinColorMode);
+        Assert.Contains("\"_skinColorMode\": true", File.ReadAllText(Path.Combine(SaveDir, "save_0.json")));
+    }
 }

@@ -36,7 +36,7 @@ public class CrystalsAndChestTests : GameTest
         Run("CrystalsButton.OnPointerClick");
         Assert.Equal("1", Text("FireCrystalAmount"));
         Assert.Equal("0", Text("IceCrystalAmount"));
-        Run("CrystalCanvas.ChooseCrystal Crystals/Fire");
+        Run("FireCrystalButton.OnPointerClick");
         Assert.Equal("1 Fire Crystal", Text("CrystalTitle"));
         // Sword weapons without a built-in crystal: Sword1..3; only the owned Sword1 is listed.
         Assert.Single(Commands.Find("WeaponItem(Clone)"));
@@ -65,7 +65,7 @@ public class CrystalsAndChestTests : GameTest
     {
         Flows.NewGameToMap();
         CanvasGroup warning = Commands.Find("LowCrystalsWarning")[0].GetComponent<CanvasGroup>();
-        Run("CrystalsButton.OnPointerClick", "CrystalCanvas.ChooseCrystal Crystals/Fire", "AddCrystalButton.OnPointerClick");
+        Run("CrystalsButton.OnPointerClick", "FireCrystalButton.OnPointerClick", "AddCrystalButton.OnPointerClick");
 
         Assert.Equal("You consumed all Fire Crystal already!!", Text("LowCrystalsText"));
         Assert.Equal(1f, warning.alpha);

@@ -55,14 +55,21 @@ public class MapAndFightTests : GameTest
         Assert.IsType<BananaAI>(UFE.GetController(2).cpuController);
     }
 
-    // Job 8: health texts, attack tiles, pause by button and back key, skill cooldown fill, restart
-    // with full health, exit back to the map.
+    // Job 8: the +20% boost (50 gold) bought by its button, health texts with the raised life, attack
+    // tiles, pause by button and back key, skill cooldown fill, restart with full health, exit to the map.
     [Fact]
     public void FightHudShowsCountersPausesRestartsAndExitsToTheMap()
     {
         Flows.NewGameToMap();
-        Flows.StartLevel(1, false);
-        Assert.Equal(UFE.GetPlayer(1).lifePoints + "/" + UFE.GetPlayer(1).lifePoints, Text("P1HealthText"));
+        SaveManager.Instance.GameData.Gold = 50;
+        Run("Level1.Interact", "MapManager.FightSelectedLevel", "wait 1");
+        Flows.Until(() => Flows.Shows("BoostPanel"), 5, "boost panel");
+        int life = (int)(UFE.GetPlayer(1).lifePoints * 1.2f);
+        Run("BoostOption1.OnPointerClick");
+        Assert.Equal(0, SaveManager.Instance.GameData.Gold);
+        Assert.False(Flows.Shows("BoostPanel"));
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(life + "/" + life, Text("P1HealthText"));
         Assert.Equal("120/120", Text("P2HealthText"));
         Assert.True(Flows.Shows("P1AttackTiles"));
         Assert.False(Flows.Shows("P1GaugeBar"));

@@ -129,7 +129,8 @@ public class PanelsAndSettingsTests : GameTest
         Run("CloseButton.OnPointerClick");
         Assert.False(MessagesManager.Instance.Open);
         Assert.False(Application.QuitRequested);
-        Run("CloseAppButton.OnPointerClick", "ActionButton.OnPointerClick");
+        Run("CloseAppButton.OnPointerClick");
+        Assert.False(Commands.Run("ActionButton.OnPointerClick"));
         Assert.True(Application.QuitRequested);
         Assert.False(MessagesManager.Instance.Open);
         Application.QuitRequested = false;

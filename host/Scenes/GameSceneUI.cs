@@ -136,12 +136,13 @@ static class GameSceneUI
         var prices = new List<Text>();
         for (int i = 0; i < setup.BoostOptions.Length; i++)
         {
-            Transform option = Wiring.Make("BoostOption" + (i + 1), boost.transform, true, typeof(Button)).transform;
+            Transform option = Wiring.Button("BoostOption" + (i + 1), boost.transform, boost, "Buy", i).transform;
             amounts.Add(Label("BoostAmount" + (i + 1), option));
             prices.Add(Label("BoostPrice" + (i + 1), option));
         }
         Wiring.Set(boost, "_amountTexts", amounts);
         Wiring.Set(boost, "_priceTexts", prices);
+        Wiring.Set(boost, "_playerHealthBar", Wiring.Get(Wiring.Get(ui, "_player1Counters"), "_healthBar"));
         Wiring.Button("BoostCloseButton", boost.transform, boost, "Close");
         Wiring.Set(ui, "_boostPanel", boost);
 
@@ -212,7 +213,7 @@ static class GameSceneUI
         string[] kinds = { "Fire", "Ice", "Poison", "Light" };
         foreach (string kind in kinds)
         {
-            Button button = Wiring.Add<Button>(kind + "CrystalButton", main);
+            Button button = Wiring.Button(kind + "CrystalButton", main, crystals, "ChooseCrystal", Resources.Load<Crystal>("Crystals/" + kind));
             Text amount = Label(kind + "CrystalAmount", button.transform);
             Wiring.Set(crystals, char.ToLowerInvariant(kind[0]) + kind.Substring(1) + "CrystalButton", button);
             Wiring.Set(crystals, char.ToLowerInvariant(kind[0]) + kind.Substring(1) + "CrystalAmount", amount);

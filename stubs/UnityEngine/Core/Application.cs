@@ -11,7 +11,7 @@ namespace UnityEngine
         /// <summary>Stand-in API: every URL passed to OpenURL.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
 
-        /// <summary>Stand-in API: set by Quit.</summary>
+        /// <summary>Stand-in API: set by Quit; the host ends after that frame.</summary>
         public static bool QuitRequested;
 
         public static bool isPlaying
@@ -32,9 +32,11 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Records the URL and prints it on standard output, where a user would see the browser open.</summary>
         public static void OpenURL(string url)
         {
             OpenedUrls.Add(url);
+            Console.Out.WriteLine("Open URL: " + url);
         }
 
         public static void Quit()

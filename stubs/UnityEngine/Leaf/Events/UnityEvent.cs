@@ -5,12 +5,14 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    /// <summary>A call wired in a scene or prefab: a method of the target, found by name when the event is invoked.</summary>
+    /// <summary>A call wired in a scene or prefab: a method of the target, found by name when the event is invoked;
+    /// with an argument set (an int, a float, a string, a bool or an Object), that is passed instead of the event's.</summary>
     [Serializable]
     public class PersistentCall
     {
         public Object target;
         public string methodName;
+        public object argument;
     }
 
     [Serializable]
@@ -43,13 +45,15 @@ namespace UnityEngine.Events
                     continue;
                 }
                 Object receiver;
-                MethodInfo method = FindMethod(call.target, call.methodName, out receiver);
+                object[] callArgs = call.argument == null ? args : new[] { call.argument };
+                MethodInfo method = FindMethod(call.target, call.methodName,
+                    call.argument == null ? ArgumentTypes : new[] { call.argument.GetType() }, out receiver);
                 if (method == null)
                 {
                     throw new MissingMethodException(call.target.GetType().Name, call.methodName);
                 }
                 method.Invoke(receiver, BindingFlags.DoNotWrapExceptions, null,
-                    method.GetParameters().Length == 0 ? null : args, null);
+                    method.GetParameters().Length == 0 ? null : callArgs, null);
             }
             foreach (Delegate call in RuntimeCalls.ToArray())
             {
@@ -71,10 +75,10 @@ namespace UnityEngine.Events
         /// The method on the target; a GameObject target (a prefab's "./" path) also offers the methods
         /// of its components, the GameObject's own first, then the components in order.
         /// </summary>
-        private MethodInfo FindMethod(Object target, string name, out Object receiver)
+        private static MethodInfo FindMethod(Object target, string name, Type[] argumentTypes, out Object receiver)
         {
             receiver = target;
-            MethodInfo method = FindMethod(target.GetType(), name, ArgumentTypes);
+            MethodInfo method = FindMethod(target.GetType(), name, argumentTypes);
             GameObject gameObject = target as GameObject;
             if (method != null || gameObject == null)
             {
@@ -82,7 +86,7 @@ namespace UnityEngine.Events
             }
             foreach (Component component in gameObject.GetComponents<Component>())
             {
-                method = FindMethod(component.GetType(), name, ArgumentTypes);
+                method = FindMethod(component.GetType(), name, argumentTypes);
                 if (method != null)
                 {
                     receiver = component;
