@@ -316,11 +316,7 @@ public class EquipmentSlot : MonoBehaviour
     /// </summary>
     private Crystal GetCrystal(EquipmentData data)
     {
-        Crystal crystal = null;
-        if (SaveManager.Instance && SaveManager.Instance.GameData != null)
-        {
-            crystal = SaveManager.Instance.GameData.GetEquipmentCrystal(data);
-        }
+        Crystal crystal = SaveManager.Instance.GameData.GetEquipmentCrystal(data);
         if (!crystal)
         {
             crystal = data.Crystal;

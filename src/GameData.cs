@@ -40,17 +40,11 @@ public class GameData
         }
     }
 
-    /// <summary>
-    /// Level a newly owned piece of gear starts at (level 0 has the item's base stats).
-    /// </summary>
-    public const int StartEquipmentLevel = 0;
-
     [SerializeField] private GameSetup.characterClass _class;
     [SerializeField] private int _gold;
     [SerializeField] private int _gems;
     [SerializeField] private int _experience;
     [SerializeField] private int _playerLevel;
-    [SerializeField] private int _skillPoints;
     [SerializeField] private int _mapLevel;
     [SerializeField] private int _infiniteLevel;
     [SerializeField] private LevelData[] _levelsData = new LevelData[0];
@@ -232,7 +226,8 @@ public class GameData
         {
             OwnedEquipment owned = new OwnedEquipment();
             owned.Id = id;
-            owned.Level = StartEquipmentLevel;
+            // New gear starts at level 0, which has the item's base stats.
+            owned.Level = 0;
             _equipments.Add(owned);
         }
         return id;
@@ -378,12 +373,6 @@ public class GameData
     public int NextLevelExperience
     {
         get { return _levelProgress != null ? _levelProgress.GetLevelExperience(_playerLevel + 1) : -1; }
-    }
-
-    public int SkillPoints
-    {
-        get { return _skillPoints; }
-        set { _skillPoints = value; }
     }
 
     /// <summary>

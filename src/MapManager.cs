@@ -89,15 +89,7 @@ public class MapManager : MonoBehaviour
     {
         GameSetup setup = GameManager.Instance.GameSetup;
 
-        // The unlocker is GameSetup's prefab, or a plain one when the setup names none.
-        if (setup.LevelUnlocker)
-        {
-            _levelUnlocker = Instantiate(setup.LevelUnlocker, transform);
-        }
-        else
-        {
-            _levelUnlocker = gameObject.AddComponent<LevelUnlocker>();
-        }
+        _levelUnlocker = Instantiate(setup.LevelUnlocker, transform);
 
         CreateStageLinks(setup.StageLinkPrefab);
 
@@ -194,35 +186,12 @@ public class MapManager : MonoBehaviour
     {
         _selectedLevel = info;
 
-        if (_levelName)
-        {
-            _levelName.text = info.Name;
-        }
-
-        if (_levelDescription)
-        {
-            _levelDescription.text = info.Description;
-        }
-
-        if (_levelIcon)
-        {
-            _levelIcon.sprite = info.Icon;
-        }
-
-        if (_levelGold)
-        {
-            _levelGold.text = info.Gold.ToString();
-        }
-
-        if (_levelExperience)
-        {
-            _levelExperience.text = info.Experience.ToString();
-        }
-
-        if (_levelGems)
-        {
-            _levelGems.text = info.Gems.ToString();
-        }
+        _levelName.text = info.Name;
+        _levelDescription.text = info.Description;
+        _levelIcon.sprite = info.Icon;
+        _levelGold.text = info.Gold.ToString();
+        _levelExperience.text = info.Experience.ToString();
+        _levelGems.text = info.Gems.ToString();
 
         _levelInfoPanel.SetActive(true);
         UIPanel panel = _levelInfoPanel.GetComponent<UIPanel>();

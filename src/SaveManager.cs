@@ -348,7 +348,6 @@ public class SaveManager : MonoBehaviour
             _gameData.PlayerLevel = newLevel;
             _gameData.Gold += gold;
             _gameData.Gems += gems;
-            _gameData.SkillPoints += skillPoints;
 
             if (MapManager.Instance && MapManager.Instance.LevelUpPanel)
             {

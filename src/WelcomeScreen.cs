@@ -3,13 +3,11 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The Welcome scene (build index 0). Its buttons lead to file selection, either to pick a slot or
-/// to start a new game in the first free one. When file selection has chosen a file it reloads this
-/// scene, which then loads that file and opens the game scene.
+/// to start a new game in the first free one. When file selection has chosen (and loaded) a file it
+/// reloads this scene, which then opens the game scene.
 /// </summary>
 public class WelcomeScreen : MonoBehaviour
 {
-    private static int _setFileIndex;
-
     [SerializeField] private int _fileSelectionScene = 1;
     [SerializeField] private int _gameScene = 2;
 
@@ -30,12 +28,9 @@ public class WelcomeScreen : MonoBehaviour
     public static bool FileChosen { get; set; }
 
     /// <summary>
-    /// The slot chosen in file selection.
+    /// The slot chosen in file selection (which also sets SaveManager.SaveFileId and loads it).
     /// </summary>
-    public static int SetFileIndex
-    {
-        set { _setFileIndex = value; }
-    }
+    public static int SetFileIndex { get; set; }
 
     /// <summary>
     /// Set once the game scene was opened, so leaving it through the Cleaner scene returns to file
@@ -48,8 +43,6 @@ public class WelcomeScreen : MonoBehaviour
         if (FileChosen)
         {
             FileChosen = false;
-            SaveManager.SaveFileId = _setFileIndex;
-            SaveManager.Instance.ForceLoad();
             GamePlayed = true;
             SceneManager.LoadScene(_gameScene);
         }

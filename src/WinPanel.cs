@@ -37,25 +37,15 @@ public class WinPanel : MonoBehaviour
 
         gameObject.SetActive(true);
 
-        if (_wonTitle)
-        {
-            _wonTitle.SetActive(won);
-        }
-
-        if (_lostTitle)
-        {
-            _lostTitle.SetActive(!won);
-        }
+        _wonTitle.SetActive(won);
+        _lostTitle.SetActive(!won);
 
         for (int i = 0; i < _stars.Length; i++)
         {
             _stars[i].SetActive(i < stars);
         }
 
-        if (_crystalReward)
-        {
-            _crystalReward.SetActive(false);
-        }
+        _crystalReward.SetActive(false);
 
         Count(_experience, experience);
         Count(_gold, gold);
@@ -64,30 +54,16 @@ public class WinPanel : MonoBehaviour
 
     private void Count(NumberText counter, int value)
     {
-        if (counter)
-        {
-            counter.ResetValue();
-            counter.SetValue(value);
-            counter.StartCounter();
-        }
+        counter.ResetValue();
+        counter.SetValue(value);
+        counter.StartCounter();
     }
 
     public void DisplayCrystalReward(Crystal crystal)
     {
-        if (_crystalIcon)
-        {
-            _crystalIcon.sprite = crystal.Icon;
-        }
-
-        if (_crystalName)
-        {
-            _crystalName.text = crystal.Name;
-        }
-
-        if (_crystalReward)
-        {
-            _crystalReward.SetActive(true);
-        }
+        _crystalIcon.sprite = crystal.Icon;
+        _crystalName.text = crystal.Name;
+        _crystalReward.SetActive(true);
     }
 
     /// <summary>

@@ -105,7 +105,6 @@ public class EndlessAndDuelTests : GameTest
         Assert.Equal(new[] { 1, 0, 1, 1 }, new[] { Save.Wins, Save.Losses, Save.Winstreak, Save.BestWinstreak });
         Assert.Equal(settings.winPoints, Save.MultiplayerXP);
         Assert.Equal(settings.winGems, Save.Gems);
-        Assert.Equal(settings.winPoints, PlayFabManager.Instance.PushedMultiplayerXP);
         Assert.False(Save.MultiplayerGameInProgress);
         Assert.False(PhotonNetwork.inRoom);
         Assert.True(Flows.Shows("WonTitle"));

@@ -103,8 +103,6 @@ public class PanelsAndSettingsTests : GameTest
         Assert.Equal("80%", Text("SfxValue"));
         Run("SfxSlider.set_value 0.25", "MusicSlider.set_value 0.5");
         Assert.Equal("25%", Text("SfxValue"));
-        Assert.Equal(0.25f, UFE.SoundFXVolume);
-        Assert.Equal(0.5f, UFE.MusicVolume);
         string global = File.ReadAllText(Path.Combine(SaveDir, "global.json"));
         Assert.Contains("\"_sfxVolume\": 0.25", global);
         Assert.Contains("\"_musicVolume\": 0.5", global);

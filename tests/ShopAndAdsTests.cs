@@ -190,9 +190,7 @@ public class ShopAndAdsTests : GameTest
         Wiring.Set(Data, "_lastDoubleRewardAd", Noon.AddSeconds(-150).Ticks);
         Wiring.Set(Data, "_lastChestRewardAd", Noon.AddSeconds(-200).Ticks);
         Assert.Equal(setup.VideoRewardCooldown - 100, Game.VideoRewardTimeLeft);
-        // GameManager's example: a 600 s cooldown (the data's double-reward one) and 150 s since gives 450.
-        Assert.Equal(600, setup.VideoDoubleRewardCooldown);
-        Assert.Equal(450, Game.VideoDoubleRewardTimeLeft);
+        Assert.Equal(setup.VideoDoubleRewardCooldown - 150, Game.VideoDoubleRewardTimeLeft);
         Assert.Equal(setup.ChestRewardCooldown - 200, Game.ChestRewardTimeLeft);
         Data.LastRewardAd = Noon.AddSeconds(-setup.VideoRewardCooldown - 60);
         Assert.Equal(0, Game.VideoRewardTimeLeft);

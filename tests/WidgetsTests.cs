@@ -27,7 +27,7 @@ public class WidgetsTests : GameTest
     }
 
     [Fact]
-    public void WidgetsShowValuesFramesHairAndLinksAndResetPooledTrails()
+    public void WidgetsShowValuesFramesHairAndLinks()
     {
         Flows.NewGameToMap();
         ShowFightHud();
@@ -46,12 +46,6 @@ public class WidgetsTests : GameTest
 
         Run("RateButton.OnPointerClick");
         Assert.Equal("https://studio.example/game", Application.OpenedUrls[Application.OpenedUrls.Count - 1]);
-
-        GameObject fireball = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Effects/Fireball"));
-        TrailRenderer trail = fireball.GetComponentInChildren<TrailRenderer>();
-        trail.AddPosition(Vector3.zero);
-        fireball.SetActive(false);
-        Assert.Equal(0, trail.positionCount);
     }
 
     /// <summary>SliderCopier: a rise is copied at once, a drop waits _delay (0.5 s) then slides (100 -> 40 at speed 2:

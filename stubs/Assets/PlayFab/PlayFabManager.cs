@@ -1,6 +1,6 @@
 // Stand-in for PlayFabManager (the game's backend server), in memory: always logged in, server time is
 // the machine clock, a friends list seeded from the known players, friend requests by display name,
-// the duel settings, and the multiplayer XP pushes it receives.
+// and the duel settings.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -52,9 +52,6 @@ public class PlayFabManager : MonoBehaviour
         get { return FixedTime ?? System.DateTime.Now; }
     }
 
-    /// <summary>Multiplayer XP last pushed to the server.</summary>
-    public int PushedMultiplayerXP { get; private set; }
-
     private void Load()
     {
         multiplayerSettings = Resources.Load<MultiplayerSettings>("Backend/MultiplayerSettings");
@@ -103,12 +100,8 @@ public class PlayFabManager : MonoBehaviour
         }
     }
 
-    /// <summary>Sends the save's multiplayer XP to the server.</summary>
+    /// <summary>Sends the save's multiplayer XP to the server; the in-memory server keeps no leaderboard.</summary>
     public void PushMultiplayerXP()
     {
-        if (SaveManager.Instance)
-        {
-            PushedMultiplayerXP = SaveManager.Instance.GameData.MultiplayerXP;
-        }
     }
 }

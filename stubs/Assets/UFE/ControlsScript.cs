@@ -12,6 +12,10 @@ public class ControlsScript : MonoBehaviour
     }
 
     private static readonly BasicMoves s_noBasicMoves = new BasicMoves();
+    /// <summary>Fighters cannot walk closer than this (distance of their x positions).</summary>
+    private const float MinDistance = 1f;
+    /// <summary>Seconds after a hit during which the next hit adds to the defender's combo.</summary>
+    private const float ComboWindow = 1f;
 
     public CharacterInfo myInfo;
     public PhysicsScript myPhysicsScript;
@@ -350,10 +354,9 @@ public class ControlsScript : MonoBehaviour
             float opponentX = _opponent.transform.position.x;
             float oldDistance = System.Math.Abs(position.x - opponentX);
             float newDistance = System.Math.Abs(x - opponentX);
-            float minDistance = UFE.config.minDistance;
-            if (newDistance < oldDistance && newDistance < minDistance)
+            if (newDistance < oldDistance && newDistance < MinDistance)
             {
-                x = oldDistance > minDistance ? opponentX + System.Math.Sign(position.x - opponentX) * minDistance : position.x;
+                x = oldDistance > MinDistance ? opponentX + System.Math.Sign(position.x - opponentX) * MinDistance : position.x;
             }
         }
         position.x = UFE.ClampToStage(x);
@@ -504,7 +507,7 @@ public class ControlsScript : MonoBehaviour
 
         comboHits++;
         comboDamage += dealt;
-        _comboTimer = UFE.config.comboWindow;
+        _comboTimer = ComboWindow;
         float stun = move.hitStun * (1f - StunResistance);
         if (stun > 0f)
         {
@@ -528,12 +531,12 @@ public class ControlsScript : MonoBehaviour
             attacker.HealMe(dealt * attacker.LifeSteal);
         }
 
-        GUIOptions gui = UFE.config.gameGUI;
+        // A critical hit's text ends in "!"; from the second hit on, the combo alert shows the counters.
         attacker.ShowDamageText(_equipmentBase ? _equipmentBase.Center : transform.position, (int)dealt,
-            critical ? gui.criticalText : string.Empty, 0);
-        if (comboHits >= gui.minComboHits)
+            critical ? "!" : string.Empty, 0);
+        if (comboHits >= 2)
         {
-            UFE.RaiseAlert(gui.comboAlert, attacker.myInfo);
+            UFE.RaiseAlert("%combo%", attacker.myInfo);
         }
         if (myInfo.currentLifePoints <= 0f)
         {
@@ -642,8 +645,7 @@ public class ControlsScript : MonoBehaviour
             return;
         }
         Vector2 screenPosition = Camera.main ? (Vector2)Camera.main.WorldToScreenPoint(position) : (Vector2)position;
-        GUIOptions gui = UFE.config.gameGUI;
-        floatingText.SetText(text, screenPosition, type == 1 ? gui.healTextColor : gui.damageTextColor, 1f);
+        floatingText.SetText(text, screenPosition, type == 1 ? new Color(0.3f, 1f, 0.3f) : UFE.config.gameGUI.damageTextColor, 1f);
     }
 
     private HitBox BodyHitBox()

@@ -1,20 +1,14 @@
 // Stand-in for UFE (the fighting engine): the engine's configuration asset (UFE.config, loaded from
 // Resources "UFE/Config") with its stages, music tracks, GUI, round and block options, plus the fight
-// pacing values the stand-in engine uses.
+// speed and critical multiplier the stand-in engine uses.
 using UnityEngine;
 
 public class GlobalInfo : ScriptableObject
 {
     /// <summary>Multiplies the fight's time step (walking, timers, cooldowns).</summary>
     public float gameSpeed = 1f;
-    /// <summary>Downward acceleration of jumping fighters, units per second squared.</summary>
-    public float gravity = 30f;
     /// <summary>Damage multiplier of a critical hit until a skill changes it.</summary>
     public float criticalMultiplier = 1.5f;
-    /// <summary>Seconds after a hit during which the next hit adds to the defender's combo.</summary>
-    public float comboWindow = 1f;
-    /// <summary>Fighters cannot walk closer than this (distance of their x positions).</summary>
-    public float minDistance = 1f;
 
     public StageOptions[] stages;
     public StageTrack[] stageTracks;
@@ -28,17 +22,7 @@ public class GlobalInfo : ScriptableObject
 public class GUIOptions
 {
     public Color screenFadeColor = Color.black;
-    /// <summary>Alert raised when a round's fight starts.</summary>
-    public string fightAlert = "Fight!";
-    /// <summary>Alert raised when a fighter's life reaches 0.</summary>
-    public string koAlert = "K.O.";
-    /// <summary>Alert raised (with the attacker) while a combo of at least minComboHits runs.</summary>
-    public string comboAlert = "%combo%";
-    public int minComboHits = 2;
     public Color damageTextColor = Color.red;
-    public Color healTextColor = Color.white;
-    /// <summary>Appended to the damage text of a critical hit.</summary>
-    public string criticalText = "!";
 }
 
 [System.Serializable]

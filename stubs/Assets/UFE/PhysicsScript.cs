@@ -4,6 +4,9 @@ using UnityEngine;
 
 public class PhysicsScript : MonoBehaviour
 {
+    /// <summary>Downward acceleration of jumping fighters, units per second squared.</summary>
+    private const float Gravity = 30f;
+
     private ControlsScript _controls;
     private float _verticalSpeed;
     private float _moveDirection;
@@ -54,7 +57,7 @@ public class PhysicsScript : MonoBehaviour
         }
 
         Vector3 position = transform.position;
-        _verticalSpeed -= UFE.config.gravity * dt;
+        _verticalSpeed -= Gravity * dt;
         position.y += _verticalSpeed * dt;
         if (position.y <= 0f)
         {

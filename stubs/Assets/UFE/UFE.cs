@@ -1,6 +1,6 @@
 // Stand-in for UFE (the fighting engine): the static engine API the game calls: events, config,
-// player/CPU/stage selection, controllers, pause, music and sound (nothing plays; the volumes are
-// kept), the network-game entry and the engine's random generator. The fight itself is in UFEFight.cs.
+// player/CPU/stage selection, controllers, pause, music and sound (nothing plays), the network-game entry and
+// the engine's random generator. The fight itself is in UFEFight.cs.
 using UnityEngine;
 
 public static partial class UFE
@@ -78,9 +78,6 @@ public static partial class UFE
     {
         get { return PhotonMultiplayerAPI.Instance; }
     }
-
-    public static float MusicVolume { get; private set; } = 1f;
-    public static float SoundFXVolume { get; private set; } = 1f;
 
     public static void SetPlayer1(CharacterInfo player1)
     {
@@ -181,12 +178,10 @@ public static partial class UFE
 
     public static void SetMusicVolume(float volume)
     {
-        MusicVolume = volume;
     }
 
     public static void SetSoundFXVolume(float volume)
     {
-        SoundFXVolume = volume;
     }
 
     public static void PlaySound(AudioClip sound)

@@ -10,15 +10,9 @@ public enum AIEngine
     BananaAI
 }
 
-/// <summary>Profile of the rule-based AI.</summary>
+/// <summary>Profile of the rule-based AI, which the game hands on; the plain AI below plays the same with any.</summary>
 public class AIInfo : ScriptableObject
 {
-    /// <summary>Chance (0..1) to attack at a decision when the opponent is in reach.</summary>
-    public float aggressiveness = 0.5f;
-    /// <summary>Chance (0..1) to block at a decision when the opponent attacks within reach.</summary>
-    public float blockChance = 0.3f;
-    /// <summary>Seconds between two decisions.</summary>
-    public float reactionTime = 0.2f;
 }
 
 /// <summary>
@@ -65,12 +59,16 @@ public class UFEController
 }
 
 /// <summary>
-/// A plain AI: every reactionTime seconds it decides to walk toward the opponent while out of reach
-/// of its Button1 move, to block when the opponent's move can reach it, or to attack with Button1.
+/// A plain AI: every ReactionTime seconds it decides to walk toward the opponent while out of reach
+/// of its Button1 move, to block (chance BlockChance) when the opponent's move can reach it, or to
+/// attack with Button1 (chance Aggressiveness).
 /// </summary>
 public class RuleBasedAI : AbstractInputController
 {
-    private AIInfo _info;
+    private const float Aggressiveness = 0.5f;
+    private const float BlockChance = 0.3f;
+    private const float ReactionTime = 0.2f;
+
     private float _decisionTime;
     private float _horizontal;
     private bool _attack;
@@ -78,7 +76,6 @@ public class RuleBasedAI : AbstractInputController
 
     public void SetAIInformation(AIInfo aiInfo)
     {
-        _info = aiInfo;
         _decisionTime = 0f;
     }
 
@@ -123,9 +120,7 @@ public class RuleBasedAI : AbstractInputController
             return;
         }
 
-        float aggressiveness = _info ? _info.aggressiveness : 0.5f;
-        float blockChance = _info ? _info.blockChance : 0.3f;
-        _decisionTime = _info ? _info.reactionTime : 0.2f;
+        _decisionTime = ReactionTime;
 
         _horizontal = 0f;
         _attack = false;
@@ -136,7 +131,7 @@ public class RuleBasedAI : AbstractInputController
         MoveInfo attack = me.FindMove(ButtonPress.Button1);
         float reach = attack ? attack.reach : 1f;
 
-        if (opponent.currentMove && distance <= opponent.currentMove.reach && UFE.Random.NextDouble() < blockChance)
+        if (opponent.currentMove && distance <= opponent.currentMove.reach && UFE.Random.NextDouble() < BlockChance)
         {
             _block = true;
         }
@@ -145,7 +140,7 @@ public class RuleBasedAI : AbstractInputController
             // -mirror is the forward direction.
             _horizontal = -me.mirror;
         }
-        else if (UFE.Random.NextDouble() < aggressiveness)
+        else if (UFE.Random.NextDouble() < Aggressiveness)
         {
             _attack = true;
         }

@@ -157,7 +157,7 @@ public static partial class UFE
             if (s_timer <= 0f)
             {
                 s_phase = FightPhase.Fighting;
-                RaiseAlert(config.gameGUI.fightAlert, null);
+                RaiseAlert("Fight!", null);
             }
         }
         else if (s_phase == FightPhase.Fighting)
@@ -224,7 +224,7 @@ public static partial class UFE
         loser.currentState = PossibleStates.Down;
         s_p1.EndMove();
         s_p2.EndMove();
-        RaiseAlert(config.gameGUI.koAlert, s_winner.myInfo);
+        RaiseAlert("K.O.", s_winner.myInfo);
     }
 
     /// <summary>What a side's controller answers: the CPU controller for a CPU side, else the InputRig.</summary>

@@ -8,8 +8,6 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription,
     }
 
     /// <summary>The stand-in store always starts, so it gives no reason.</summary>
@@ -25,20 +23,16 @@ namespace UnityEngine.Purchasing
     public enum PurchaseProcessingResult
     {
         Complete,
-        Pending,
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; private set; }
-
-        public ProductType type { get; private set; }
     }
 
     public class ProductMetadata
@@ -75,11 +69,6 @@ namespace UnityEngine.Purchasing
         internal ProductCollection(Product[] all)
         {
             _all = all;
-        }
-
-        public Product[] all
-        {
-            get { return _all; }
         }
 
         /// <summary>The product with that id, or null.</summary>
@@ -134,7 +123,7 @@ namespace UnityEngine.Purchasing
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
             _products.RemoveAll(p => p.id == id);
-            _products.Add(new ProductDefinition(id, type));
+            _products.Add(new ProductDefinition(id));
             return this;
         }
 

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Renderer, MeshRenderer and TrailRenderer as plain holders (material state, visibility); nothing is drawn.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -68,24 +66,9 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        // The stand-in samples no movement on its own; points come from AddPosition.
-        private readonly List<Vector3> _positions = new List<Vector3>();
-
-        /// <summary>Number of points in the trail.</summary>
-        public int positionCount
-        {
-            get { return _positions.Count; }
-        }
-
-        public void AddPosition(Vector3 position)
-        {
-            _positions.Add(position);
-        }
-
-        /// <summary>Removes every point of the trail.</summary>
+        /// <summary>Removes every point of the trail (the stand-in draws none).</summary>
         public void Clear()
         {
-            _positions.Clear();
         }
     }
 }
