@@ -267,8 +267,8 @@ public class SaveManager : MonoBehaviour
         else
         {
             // The colour mode was picked during customisation, on the data held before, unless
-            // that is another slot's (file selection loads every used slot to show it).
-            bool skinColorMode = (_loadedFileId < 0 || _loadedFileId == SaveFileId) && _gameData.SkinColorMode;
+            // that is another slot's.
+            bool skinColorMode = !HoldsOtherSlot && _gameData.SkinColorMode;
             _gameData = CreateGameData(characterClass);
             _gameData.SkinColorMode = skinColorMode;
             _loadedFileId = SaveFileId;
@@ -300,10 +300,18 @@ public class SaveManager : MonoBehaviour
         Save(true);
     }
 
+    /// <summary>
+    /// GameData holds another slot's data (file selection loads every used slot to show it).
+    /// </summary>
+    private bool HoldsOtherSlot
+    {
+        get { return _loadedFileId > -1 && _loadedFileId != SaveFileId; }
+    }
+
     public void SaveColorMode(bool skinMode)
     {
         // Picked for a new character: another slot's data held is left as it is.
-        if (_loadedFileId != SaveFileId)
+        if (HoldsOtherSlot)
         {
             _gameData = CreateGameData(_gameData.Class);
             _loadedFileId = -1;

@@ -16,6 +16,7 @@ public class ControlsScript : MonoBehaviour
     private const float MinDistance = 1f;
     /// <summary>Seconds after a hit during which the next hit adds to the defender's combo.</summary>
     private const float ComboWindow = 1f;
+    private static readonly Color HealTextColor = new Color(0.3f, 1f, 0.3f);
 
     public CharacterInfo myInfo;
     public PhysicsScript myPhysicsScript;
@@ -645,7 +646,7 @@ public class ControlsScript : MonoBehaviour
             return;
         }
         Vector2 screenPosition = Camera.main ? (Vector2)Camera.main.WorldToScreenPoint(position) : (Vector2)position;
-        floatingText.SetText(text, screenPosition, type == 1 ? new Color(0.3f, 1f, 0.3f) : UFE.config.gameGUI.damageTextColor, 1f);
+        floatingText.SetText(text, screenPosition, type == 1 ? HealTextColor : UFE.config.gameGUI.damageTextColor, 1f);
     }
 
     private HitBox BodyHitBox()
