@@ -2252,6 +2252,7 @@ public class GameManager : MonoBehaviour
             // Resetting this timestamp restarts the cooldown read by VideoRewardTimeLeft.
             SaveManager.Instance.GameData.LastRewardAd = PlayFabManager.Instance.Time;
             SaveManager.Instance.AddCurrency(_gameSetup.VideoRewardAmount);
+            SaveManager.Instance.Save(false);
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using AppAdvisory.Ads;
 using UnityEngine;
@@ -159,6 +160,9 @@ public class ShopAndAdsTests : GameTest
         Assert.Equal(amount.Cost, Data.Gems);
         Assert.Equal(Noon, Data.LastRewardAd);
         Assert.Equal(Game.GameSetup.VideoRewardCooldown, Game.VideoRewardTimeLeft);
+        // Saved at once: the map header shows the reward and the slot keeps it.
+        Assert.Equal(amount.Cost.ToString(), Text("GemsText"));
+        Assert.Contains($"\"_gems\": {amount.Cost}", File.ReadAllText(Path.Combine(SaveDir, "save_0.json")));
 
         // Cooling down: no ad, no gems.
         PlayFabManager.Instance.FixedTime = Noon.AddSeconds(Game.GameSetup.VideoRewardCooldown - 1);
