@@ -60,13 +60,13 @@ public class BananaAI : AbstractInputController
         }
 
         /// <summary>
-        /// A move is usable only if it can attack, the gauge covers its cost and its cooldown has
-        /// run out. A gaugeRequired of 0 skips the gauge test and a cooldown of 0 skips the
-        /// cooldown test.
+        /// A move is usable only if there is one, it can attack, the gauge covers its cost and its
+        /// cooldown has run out. A gaugeRequired of 0 skips the gauge test and a cooldown of 0 skips
+        /// the cooldown test.
         /// </summary>
         public bool Available(ControlsScript control)
         {
-            if (MoveInfo.consumeAttacks && !control.MoveSet.CanAttack)
+            if (!MoveInfo || (MoveInfo.consumeAttacks && !control.MoveSet.CanAttack))
             {
                 return false;
             }
@@ -131,6 +131,11 @@ public class BananaAI : AbstractInputController
         UFE.OnGameBegin += this.UFE_OnGameBegin;
     }
 
+    void OnDestroy()
+    {
+        UFE.OnGameBegin -= this.UFE_OnGameBegin;
+    }
+
     public void SetBehaviour(BananaAIData behaviour)
     {
         _behaviour = behaviour;
@@ -183,8 +188,8 @@ public class BananaAI : AbstractInputController
 
         // The fallback is the first filled slot, in the order normal, skill1, skill2, ultra. Empty
         // slots copy it, so the same move can sit in several slots. If no attack uses these
-        // buttons, all four stay null.
-        BananaAI.MoveData defaultMove = null;
+        // buttons, all four hold a move that is never available.
+        BananaAI.MoveData defaultMove = new BananaAI.MoveData(null, ButtonPress.Button1);
         if (_normalAttack != null)
         {
             defaultMove = _normalAttack;

@@ -13,7 +13,7 @@ public class ColorBlockUI : MonoBehaviour, IPointerClickHandler {
                 // When transparency is not allowed, alpha is folded into the colour: alpha 1 keeps
                 // pure white, alpha 0 keeps the input colour.
                 var newValue = Color.Lerp(value, Color.white, value.a);
-                newValue.a = 255f;
+                newValue.a = 1f;
                 value = newValue;
             }
             _color = value;

@@ -84,6 +84,11 @@ public class CrystalCanvas : MonoBehaviour
         SpawnWeapons();
     }
 
+    void OnDestroy()
+    {
+        SaveManager.Instance.OnSave -= RefreshWeapons;
+    }
+
     public void RefreshMainPanel()
     {
         fireCrystalAmount.text = "" + SaveManager.Instance.GameData.fireCrystalAmount;
@@ -108,7 +113,7 @@ public class CrystalCanvas : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds the weapon list once; later saves refresh it through OnSave. Nothing here
+    /// Builds the weapon list once; later saves refresh it through OnSave, until OnDestroy
     /// unsubscribes.
     /// </summary>
     private void SpawnWeapons()

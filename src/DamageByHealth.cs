@@ -14,6 +14,11 @@ public class DamageByHealth : Ability
 
     public override void Cast(ControlsScript target, ControlsScript caster)
     {
+        // A boost still applied from an earlier cast is taken back first, so it never stacks.
+        if (_attackState == state.Increased)
+        {
+            _target.OpControlsScript.ExtraDamage -= _damageIncrease;
+        }
         base.Cast(target, caster);
         _attackState = state.Decreased;
     }

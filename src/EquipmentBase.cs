@@ -573,14 +573,14 @@ public class EquipmentBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This writes "_Range2", while the range saved in _hairTint is read from "_Range".
+	/// This writes "_Range", the property the range saved in _hairTint is read from.
 	/// </summary>
 	public void TintHair(Color color, float range)
 	{
 		for (int i = 0; i < _hairRenderers.Length; i++)
 		{
 			_hairRenderers[i].material.SetColor("_NewColor", color);
-			_hairRenderers[i].material.SetFloat("_Range2", range);
+			_hairRenderers[i].material.SetFloat("_Range", range);
 		}
 	}
 
@@ -609,8 +609,8 @@ public class EquipmentBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The hair is swapped only when a container exists; a null hair just removes the current one.
-	/// _hairRenderers keeps the old, destroyed renderers when hair is null.
+	/// The hair is swapped only when a container exists; a null hair just removes the current one
+	/// and leaves no hair renderers.
 	/// </summary>
 	public void SetHair(Hair hair)
 	{
@@ -622,6 +622,7 @@ public class EquipmentBase : MonoBehaviour
 		if (_hairObject)
 		{
 			Destroy(_hairObject);
+			_hairRenderers = new Renderer[0];
 		}
 
 		_hair = hair;

@@ -40,6 +40,7 @@ public class FloatingText : MonoBehaviour {
     public void SetText (string text, Vector2 position) {
         Setup();
         _text.text = text;
+        _text.color = _originalColor;
         _rectTransform.position = position;
         _currentLifeTime = _lifeTime;
         _direction = UnityEngine.Random.insideUnitCircle.normalized;
@@ -50,10 +51,10 @@ public class FloatingText : MonoBehaviour {
     }
 
     public void SetText (string text, Vector2 position, Color tint, float tintAmount = 0f) {
-        // Colour is always derived from the colour captured at setup, so repeated tints do not
-        // stack.
-        _text.color = Color.Lerp(_originalColor, tint, tintAmount);
         SetText( text, position );
+        // Colour is always derived from the colour captured at setup, so repeated tints do not
+        // stack, and an untinted text gets that colour back.
+        _text.color = Color.Lerp(_originalColor, tint, tintAmount);
     }
 
     private void Return () {

@@ -10,7 +10,8 @@ public class FriendFinder : MonoBehaviour
 
 	private void OnDisable()
 	{
-		// Open(false) does nothing here; the form is only reset when it is opened.
+		// Open(false) drops the handlers of a request still waiting; the form is reset when it is
+		// opened.
 		Open(false);
 	}
 
@@ -21,6 +22,11 @@ public class FriendFinder : MonoBehaviour
 			inputField.text = string.Empty;
 			errorMessage.gameObject.SetActive(false);
 			okButton.interactable = true;
+		}
+		else
+		{
+			PlayFabManager.Instance.onFriendRequestSuccessful -= Instance_onFriendRequestSuccessful;
+			PlayFabManager.Instance.onFriendRequestFail -= Instance_onFriendRequestFail;
 		}
 	}
 
@@ -38,8 +44,8 @@ public class FriendFinder : MonoBehaviour
 
 			errorMessage.gameObject.SetActive(false);
 
-			// Handlers are added for each request and removed in both results. A second send
-			// before a reply would add them twice.
+			// Handlers are added for each request and removed in both results, or when the form
+			// closes. A second send before a reply would add them twice.
 			PlayFabManager.Instance.onFriendRequestSuccessful += Instance_onFriendRequestSuccessful;		
 			PlayFabManager.Instance.onFriendRequestFail += Instance_onFriendRequestFail;
 

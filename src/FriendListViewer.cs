@@ -60,6 +60,7 @@ public class FriendListViewer : MonoBehaviour
 
 	private void Photon_OnConnected()
 	{
+		PhotonMultiplayerAPI.Instance.onProgressConnected -= Photon_OnConnected;
 		StartCoroutine(RefreshOnlineStatusCr());
 		PhotonMultiplayerAPI.Instance.onUpdatedFriendsList += Photon_onUpdatedFriendsList;
 	}

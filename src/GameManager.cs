@@ -338,12 +338,12 @@ public class GameManager : MonoBehaviour
         // Gear curses are re-read every round, replacing the empty arrays set when the game began.
         if (_equipBasePlayer1)
         {
-            _cursesPlayer1 = _equipBasePlayer1.GetCurses();
+            _cursesPlayer1 = UFE.GetPlayer1ControlsScript().EquipmentBase.GetCurses();
         }
 
         if (_equipBasePlayer2)
         {
-            _cursesPlayer2 = _equipBasePlayer2.GetCurses();
+            _cursesPlayer2 = UFE.GetPlayer2ControlsScript().EquipmentBase.GetCurses();
         }
     }
 
@@ -459,17 +459,17 @@ public class GameManager : MonoBehaviour
 
     private void CompleteEndSetup(bool displayLevelUp, bool backToMap)
     {
-        for (var p = 0; p < UFE.GetPlayer1ControlsScript().projectiles.Count; p++)
+        for (var p = UFE.GetPlayer1ControlsScript().projectiles.Count - 1; p >= 0; p--)
         {
             UFE.GetPlayer1ControlsScript().projectiles[p].Despawn();
         }
 
-        for (var p = 0; p < UFE.GetPlayer2ControlsScript().projectiles.Count; p++)
+        for (var p = UFE.GetPlayer2ControlsScript().projectiles.Count - 1; p >= 0; p--)
         {
             UFE.GetPlayer2ControlsScript().projectiles[p].Despawn();
         }
 
-        for (var p = 0; p < _spawnedTexts.Count; p++)
+        for (var p = _spawnedTexts.Count - 1; p >= 0; p--)
         {
             ReturnDamageText(_spawnedTexts[p]);
         }
@@ -931,8 +931,9 @@ public class GameManager : MonoBehaviour
 
         _playerIndex = 1;
         _opponentIndex = 2;
-        // A non-master client plays on side 2, so every stat, gear and animator lookup below goes
-        // through _playerIndex and _opponentIndex rather than fixed 1 and 2.
+        // A non-master client plays on side 2, so every stat and gear lookup below goes through
+        // _playerIndex and _opponentIndex rather than fixed 1 and 2. What the fight's events and
+        // Update read by side (trails, animators, physics, hit effects, curses) is kept by side.
         if (_currentLevel.LevelType == MapPoint.MapPointInfo.levelType.Multiplayer)
         {
             if (!PhotonNetwork.isMasterClient)
@@ -1122,7 +1123,7 @@ public class GameManager : MonoBehaviour
             _equipBasePlayer1.RightWeapon.SetLevel(level);
             if (right && right.HitParticles)
             {
-                _player1HitEffect = right.HitParticles;
+                SetPlayerHitEffect(right.HitParticles, _playerIndex);
             }
         }
         if (_equipBasePlayer1.Armor)
@@ -1200,7 +1201,7 @@ public class GameManager : MonoBehaviour
             {
                 UFE.GetControlsScript(_playerIndex).AddSkillInstance(
                     (SpecialSkill) skills[i].GetComponent<SkillActivationData>().Ability,
-                    UFE.GetControlsScript(1));
+                    UFE.GetControlsScript(_playerIndex));
             }
         }
 
@@ -1295,7 +1296,7 @@ public class GameManager : MonoBehaviour
         UFE.GetControlsScript(_opponentIndex).ExtraDamage = damage;
 
         // Trails are deactivated up front and activated only while a move runs.
-        _player1Trails = UFE.GetControlsScript(_playerIndex).GetComponentsInChildren<XftWeapon.XWeaponTrail>(true);
+        _player1Trails = UFE.GetPlayer1ControlsScript().GetComponentsInChildren<XftWeapon.XWeaponTrail>(true);
         for (var p = 0; p < _player1Trails.Length; p++)
         {
             _player1Trails[p].Deactivate();
@@ -1307,7 +1308,7 @@ public class GameManager : MonoBehaviour
             _equipBasePlayer1.SetHairColor(SaveManager.Instance.GameData.HairColor.Color);
         }
 
-        var randomFace = UFE.GetPlayer1ControlsScript().GetComponentInChildren<RandomAnimation>();
+        var randomFace = UFE.GetControlsScript(_playerIndex).GetComponentInChildren<RandomAnimation>();
         if (randomFace)
         {
             Destroy(randomFace);
@@ -1378,7 +1379,7 @@ public class GameManager : MonoBehaviour
                 _equipBasePlayer2.RightWeapon.SetLevel(customLevel);
                 if (CurrentLevel.RightWeapon.HitParticles)
                 {
-                    _player2HitEffect = CurrentLevel.RightWeapon.HitParticles;
+                    SetPlayerHitEffect(CurrentLevel.RightWeapon.HitParticles, _opponentIndex);
                 }
             }
 
@@ -1471,10 +1472,10 @@ public class GameManager : MonoBehaviour
             CurrentLevel.UseWeight;
 
         // These are cached for Update. A missing animator is fetched again there.
-        _player1Anim = UFE.GetControlsScript(_playerIndex).GetComponentInChildren<Animator>(true);
-        _player2Anim = UFE.GetControlsScript(_opponentIndex).GetComponentInChildren<Animator>(true);
-        _player1Physics = UFE.GetControlsScript(_playerIndex).GetComponentInChildren<PhysicsScript>(true);
-        _player2Physics = UFE.GetControlsScript(_opponentIndex).GetComponentInChildren<PhysicsScript>(true);
+        _player1Anim = UFE.GetPlayer1ControlsScript().GetComponentInChildren<Animator>(true);
+        _player2Anim = UFE.GetPlayer2ControlsScript().GetComponentInChildren<Animator>(true);
+        _player1Physics = UFE.GetPlayer1ControlsScript().GetComponentInChildren<PhysicsScript>(true);
+        _player2Physics = UFE.GetPlayer2ControlsScript().GetComponentInChildren<PhysicsScript>(true);
 
 
         var info = CurrentLevel.AiInstructions;

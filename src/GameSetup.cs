@@ -672,12 +672,12 @@ public class GameSetup : ScriptableObject
         for (int i = 0; i < _starsScore.Length; i++)
         {
             StarScore score = _starsScore[i];
-            // Stops at the first entry whose MinHealth is at least health, so entries must be
-            // sorted by MinHealth, ascending. If health is not above the first entry, that entry
+            // Stops at the first entry whose MinHealth is above health, so entries must be
+            // sorted by MinHealth, ascending. If health is below the first entry, that entry
             // comes back with its Stars left unset: 0 on a fresh object, or the last value
             // written. Stars is written onto the shared serialized entry itself, so every returned
             // object is the same instance as the one in the array.
-            if (score.MinHealth >= health)
+            if (score.MinHealth > health)
                 break;
             starScore = score;
             // The star count is the index in the array, so entry 0 is zero stars and the order of

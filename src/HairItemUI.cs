@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 /// <summary>
-/// Hair choice entry; a null hair shows an empty, fully transparent icon.
+/// Hair choice entry; a null hair shows an empty, fully transparent icon, a hair its opaque icon.
 /// </summary>
 public class HairItemUI : MonoBehaviour {
 
@@ -19,6 +19,7 @@ public class HairItemUI : MonoBehaviour {
         
         if ( _hair ) {
             icon = _hair.Icon;
+            color.a = 1f;
         } else {
             color.a = 0f;
         }

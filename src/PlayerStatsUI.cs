@@ -44,6 +44,11 @@ public class PlayerStatsUI : MonoBehaviour
         Reload();
     }
 
+    void OnDestroy()
+    {
+        SaveManager.Instance.OnSave -= Reload;
+    }
+
     void AddStat(EquipmentData equipment)
     {
         // Empty slots add nothing.

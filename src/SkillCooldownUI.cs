@@ -48,6 +48,13 @@ public class SkillCooldownUI : MonoBehaviour {
             MapManager.Instance.OnBackToMap += GameEnds;
     }
 
+    void OnDestroy()
+    {
+        UFE.OnGameBegin -= UFE_OnGameBegin;
+        if (MapManager.Instance)
+            MapManager.Instance.OnBackToMap -= GameEnds;
+    }
+
     //--------------------------------------------
 
     void Deactivate()
@@ -76,7 +83,7 @@ public class SkillCooldownUI : MonoBehaviour {
         if (_mode == mode.Cooldown || _mode == mode.Gauge)
         {
             // Only Cooldown and Gauge need a specific move. The first attack move whose first
-            // button is _button wins; if none matches, _move stays null.
+            // button is _button wins; if none matches, _move stays null and no fill is shown.
             _moveSet =  UFE.GetControlsScript(UFE.GetLocalPlayer()).GetComponentInChildren<MoveSetScript>(true);
             var moves = UFE.GetPlayer(UFE.GetLocalPlayer()).moves[0].attackMoves;
             foreach(var m in moves)
@@ -99,7 +106,7 @@ public class SkillCooldownUI : MonoBehaviour {
         var isLocked = false;
         float cooldown = 0;
         float factor = 0;
-        if (_mode == mode.Cooldown)
+        if (_mode == mode.Cooldown && _move)
         {
             cooldown = _moveSet.GetMoveCooldown(_move.moveName);
             // Fill is the fraction of cooldown left: 2 of 8 seconds gives 0.25. The button is
@@ -157,7 +164,7 @@ public class SkillCooldownUI : MonoBehaviour {
             }
 
             // In gauged attack mode, the resting cooldown replaces the value set above.
-            if (UFE.GetPlayer1().attacksCounter == CharacterInfo.attackCounter.Gauged)
+            if (UFE.GetPlayer(UFE.GetLocalPlayer()).attacksCounter == CharacterInfo.attackCounter.Gauged)
             {
                 cooldown = UFE.GetControlsScript(UFE.GetLocalPlayer()).MoveSet.RestingCooldown;
                 factor = cooldown / UFE.GetPlayer(UFE.GetLocalPlayer()).attackRestingCooldown;

@@ -74,8 +74,9 @@ public class SliderCopier : MonoBehaviour
         float time = 0;
 
         // Larger drops slide more slowly: from 80 to 40, the ratio is 2, so time advances at half
-        // _speed. Lerp clamps at 1, so the value ends on _to.
-        float difference = _from / _to;
+        // _speed. A drop to 0 has no ratio and slides at _speed. Lerp clamps at 1, so the value
+        // ends on _to.
+        float difference = _to > 0 ? _from / _to : 1f;
 
         while(_slider.value != _target.value)
         {

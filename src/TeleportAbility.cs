@@ -16,7 +16,7 @@ public class TeleportAbility : Ability
         base.Cast(target, caster);
 
         // Fighters who are knocked down or stunned are left where they are.
-        if (caster.currentState == PossibleStates.Down || caster.currentSubState == SubStates.Stunned)
+        if (target.currentState == PossibleStates.Down || target.currentSubState == SubStates.Stunned)
         {
             return;
         }

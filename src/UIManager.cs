@@ -187,7 +187,7 @@ public class UIManager : MonoBehaviour {
         // Draws the map state once at startup, because the OnBackToMap event has not fired yet.
         BackToMap();
 
-        // Subscribed after the first refresh, and never removed in OnDestroy.
+        // Subscribed after the first refresh, and removed in OnDestroy.
         SaveManager.Instance.OnSave += RefreshMapUI;
     }
 
@@ -203,6 +203,7 @@ public class UIManager : MonoBehaviour {
         UFE.OnGamePaused -= UFE_OnGamePaused;
 
         MapManager.Instance.OnBackToMap -= BackToMap;
+        SaveManager.Instance.OnSave -= RefreshMapUI;
     }
 
     /// <summary>

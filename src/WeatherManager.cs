@@ -159,6 +159,11 @@ public class WeatherManager : MonoBehaviour {
 
         if (!weather.EffectPrefab.AssetEmpty)
         {
+            // A new effect replaces the one shown, such as the original weather's after a reset.
+            if (_weatherEffect)
+            {
+                Destroy(_weatherEffect);
+            }
             _weatherEffect = Instantiate(weather.EffectPrefab.LoadAsset() as GameObject);
             // Parented to the camera so that screen-wide effects such as rain follow the view.
             _weatherEffect.transform.SetParent(GameManager.Instance.Camera.transform);

@@ -27,8 +27,13 @@ public class CharacterCreationTests : GameTest
         Run("FileSelectionManager.NextClass true");
         Assert.Equal("Swordsman", Text("ClassCard(Clone)/ClassName"));
         Run("FileSelectionManager.NextClass true", "ClassCard(Clone).Pick",
-            "SkinColorBlock(Clone)[5].OnPointerClick", "SkinNextButton.OnPointerClick",
-            "HairItem(Clone)[2].OnPointerClick", "ColorHairButton.OnPointerClick",
+            "SkinColorBlock(Clone)[5].OnPointerClick", "SkinNextButton.OnPointerClick");
+        // The "no hair" item set up again with a hair shows that hair's icon, opaque.
+        Run("HairItem(Clone)[0].Setup Hair/Short");
+        Image icon = Commands.Find("HairItem(Clone)[0]")[0].transform.Find("Icon").GetComponent<Image>();
+        Assert.Same(Resources.Load<Hair>("Hair/Short").Icon, icon.sprite);
+        Assert.Equal(1f, icon.color.a);
+        Run("HairItem(Clone)[2].OnPointerClick", "ColorHairButton.OnPointerClick",
             "EquipmentColorBlock(Clone)[3].OnPointerClick", "ColorPickerCloseButton.OnPointerClick",
             "HairNextButton.OnPointerClick", "EquipmentColorBlock(Clone)[7].OnPointerClick",
             "ColorPickerNextButton.OnPointerClick", "ColorPickerNextButton.OnPointerClick",

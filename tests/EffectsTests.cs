@@ -29,6 +29,12 @@ public class EffectsTests : GameTest
         Assert.False(RenderSettings.fog);
         Assert.Equal(Color.white, RenderSettings.ambientLight);
         Assert.Null(camera.Find("Snow(Clone)"));
+
+        // A map weather with an effect gives way to the stage's: its effect does not stay beside Snow's.
+        Wiring.Set(weather, "_originalWeather", Resources.Load<Weather>("Weathers/Rain"));
+        Flows.StartLevelFight(2);
+        Assert.NotNull(camera.Find("Snow(Clone)"));
+        Assert.Null(camera.Find("Rain(Clone)"));
     }
 
     /// <summary>The Mage's Fireball (Button2, cooldown 3 s) flies from the pool, turned by

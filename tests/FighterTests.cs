@@ -49,6 +49,11 @@ public class FighterTests : GameTest
         float start = Opponent.transform.position.x;
         Flows.Until(() => Player.comboHits > 0, 20, "a hit by the AI");
         Assert.True(Opponent.transform.position.x < start - 1f);
+
+        // With no move on an attack button the AI has no attack to choose, and still runs.
+        Opponent.myInfo.moves[0].attackMoves = new MoveInfo[0];
+        ((BananaAI)UFE.GetController(2).cpuController).UFE_OnGameBegin(null, null, null);
+        Assert.DoesNotContain("Exception", ErrorsOf("wait 1"));
     }
 
     /// <summary>Swordsman moves: Slash (Button1, uses an attack), Whirl (Button2, uses an attack,
@@ -130,7 +135,8 @@ public class FighterTests : GameTest
         Assert.Equal(life, Opponent.myInfo.currentLifePoints);
     }
 
-    /// <summary>Freeze (2 s) stuns and keeps FrostTint (2 s) on the target's gear; a stun-immune target is spared.</summary>
+    /// <summary>Freeze (2 s) stuns and keeps FrostTint (2 s) on the target's gear, and a teleport leaves the stunned
+    /// target in place; a stun-immune target is spared.</summary>
     [Fact]
     public void FreezeCurseHoldsTheTargetThenRestoresItAndSparesStunImmuneTargets()
     {
@@ -143,6 +149,10 @@ public class FighterTests : GameTest
         Assert.Equal(SubStates.Stunned, Opponent.currentSubState);
         Assert.True(Flows.Shows("Frozen(Clone)"));
         Assert.NotEqual(color, SlotColor(helmet));
+        // Blink cast on the frozen opponent leaves it where it stands.
+        Vector3 frozenAt = Opponent.transform.position;
+        Opponent.AddSkillInstance(Skill("Blink"), Player);
+        Assert.Equal(frozenAt, Opponent.transform.position);
 
         Run("wait 1.5");
         Assert.True(Opponent.stunTime < 0.2f);

@@ -90,15 +90,15 @@ public class GameSetupRulesTests : GameTest
     }
 
     // GameSetup _starsScore: min health 0 / 0.01 / 0.5 / 0.8; the star count is the entry index, an
-    // entry's own minimum does not reach it, and the returned entry is the shared one.
+    // entry's own minimum reaches it, and the returned entry is the shared one.
     [Fact]
-    public void StarScoreIsTheLastEntryBelowTheHealthShareAndSharedAcrossCalls()
+    public void StarScoreIsTheLastEntryAtOrBelowTheHealthShareAndSharedAcrossCalls()
     {
         GameSetup.StarScore full = Setup.GetStarScoreByHealth(1f);
         Assert.Equal(3, full.Stars);
         Assert.Equal(20, full.ExtraGold);
         Assert.Same(full, Setup.GetStarScoreByHealth(0.9f));
-        Assert.Equal(2, Setup.GetStarScoreByHealth(0.8f).Stars);
+        Assert.Equal(3, Setup.GetStarScoreByHealth(0.8f).Stars);
         Assert.Equal(1, Setup.GetStarScoreByHealth(0.3f).Stars);
         GameSetup.StarScore dead = Setup.GetStarScoreByHealth(0f);
         Assert.Equal(0, dead.Stars);

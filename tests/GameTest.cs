@@ -39,6 +39,24 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>Runs typed commands and returns what the game wrote meanwhile to standard error, where
+    /// its warnings, errors and exceptions go.</summary>
+    protected string ErrorsOf(params string[] lines)
+    {
+        TextWriter error = Console.Error;
+        StringWriter written = new StringWriter();
+        Console.SetError(written);
+        try
+        {
+            Run(lines);
+        }
+        finally
+        {
+            Console.SetError(error);
+        }
+        return written.ToString();
+    }
+
     protected static string Text(string name)
     {
         return Commands.TextOf(name);

@@ -96,6 +96,13 @@ public class MapAndFightTests : GameTest
         Assert.False(GameManager.Instance.GameStarted);
         Assert.True(Flows.Shows("Level1"));
         Assert.False(Flows.Shows("FightUI"));
+
+        // A cooldown fill whose button no move of the class starts shows nothing and fails on no frame.
+        SkillCooldownUI skill2 = ((Component)Wiring.Get(UIManager.Instance, "_skill2Button")).GetComponentInChildren<SkillCooldownUI>(true);
+        Wiring.Set(skill2, "_button", ButtonPress.Button4);
+        Wiring.Set(skill2, "_move", null);
+        Flows.StartLevelFight(1);
+        Assert.DoesNotContain("Exception", ErrorsOf("wait 0.5"));
     }
 
     // Job 9: a three-star first win of Level 1 pays 20 + 20 gold, 1 + 1 gems, 30 + 20 experience;

@@ -49,7 +49,7 @@ public class WidgetsTests : GameTest
     }
 
     /// <summary>SliderCopier: a rise is copied at once, a drop waits _delay (0.5 s) then slides (100 -> 40 at speed 2:
-    /// 1.25 s). TiledSlider: one tile a unit, value clamped, a new row replaces the old. SpriteSheet: past the last
+    /// 1.25 s; to 0: 0.5 s). TiledSlider: one tile a unit, value clamped, a new row replaces the old. SpriteSheet: past the last
     /// frame the last stays until Begin.</summary>
     [Fact]
     public void TrailingBarsTilesAndSpriteSheetsFollowTheirRules()
@@ -70,6 +70,9 @@ public class WidgetsTests : GameTest
         Assert.Equal(40f, trail.value);
         health.value = 80f;
         Assert.Equal(80f, trail.value);
+        health.value = 0f;
+        Run("wait 1.5");
+        Assert.Equal(0f, trail.value);
 
         Run("P1AttackTiles.SetTiles 5", "P1AttackTiles.SetValue 3");
         Assert.Equal(new List<float> { 1, 1, 1, 0, 0 }, Alphas("P1AttackTiles"));
