@@ -97,7 +97,7 @@ public class MapAndFightTests : GameTest
         Assert.True(Flows.Shows("Level1"));
         Assert.False(Flows.Shows("FightUI"));
 
-        // A cooldown fill whose button no move of the class starts shows nothing and fails on no frame.
+        // A cooldown fill whose button no move of the class starts raises no exception on any frame.
         SkillCooldownUI skill2 = ((Component)Wiring.Get(UIManager.Instance, "_skill2Button")).GetComponentInChildren<SkillCooldownUI>(true);
         Wiring.Set(skill2, "_button", ButtonPress.Button4);
         Wiring.Set(skill2, "_move", null);
