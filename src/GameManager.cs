@@ -206,12 +206,11 @@ public class GameManager : MonoBehaviour
     {
         get
         {
-            var today = PlayFabManager.Instance.Time;
+            var now = PlayFabManager.Instance.Time;
             // Seconds from the PlayFab time to the next local midnight, clamped at 0. At 18:00 on
             // the same day this is 21600.
-            var sinceLastDay = DateTime.Today.AddDays(1)-today;
-            var secondsSinceLastDay = sinceLastDay.TotalSeconds;
-            var timeLeft = secondsSinceLastDay;
+            var untilNextDay = DateTime.Today.AddDays(1)-now;
+            var timeLeft = untilNextDay.TotalSeconds;
             if (timeLeft < 0) timeLeft = 0;
             return timeLeft;
         }
@@ -519,8 +518,8 @@ public class GameManager : MonoBehaviour
                     CameraFade.StartAlphaFade(UFE.config.gameGUI.screenFadeColor, true, 0.3f, 0f);
                 }
 
-                var iconContainer = Instantiate(GameSetup.GameBeatenComic.Strip.LoadAsset()) as GameObject;
-                ComicStrip comic = iconContainer.GetComponent<ComicStrip>();
+                var stripObject = Instantiate(GameSetup.GameBeatenComic.Strip.LoadAsset()) as GameObject;
+                ComicStrip comic = stripObject.GetComponent<ComicStrip>();
                 comic.Setup(GameSetup.GameBeatenComic);
                 HaltBackToMap(true);
             }
@@ -679,20 +678,19 @@ public class GameManager : MonoBehaviour
         var character = GameSetup.characterClass.None;
         CharacterInfo customCharacter = null;
         var customAiLevel = 0;
-        var levelName = string.Empty;
-        levelName = UFE.config.stages[UnityEngine.Random.Range(0, UFE.config.stages.Length)].stageName;
+        var stageName = UFE.config.stages[UnityEngine.Random.Range(0, UFE.config.stages.Length)].stageName;
         
-        var expReward = _gameSetup.BaseGoldByInfinite;
-        var goldReward = (infiniteLevel+1) * _gameSetup.ExperienceByInfinite;
+        var goldReward = _gameSetup.BaseGoldByInfinite;
+        var expReward = (infiniteLevel+1) * _gameSetup.ExperienceByInfinite;
         var gemsReward = _gameSetup.BaseGemsByInfinite;
 
         if (_gameSetup.GoldByInfiniteMode == GameSetup.rewardByMode.Constant)
         {
-            expReward += _gameSetup.GoldByInfinite;
+            goldReward += _gameSetup.GoldByInfinite;
         }
         else if (_gameSetup.GoldByInfiniteMode == GameSetup.rewardByMode.Multiply)
         {
-            expReward += infiniteLevel*_gameSetup.GoldByInfinite;
+            goldReward += infiniteLevel*_gameSetup.GoldByInfinite;
         }
 
         if (_gameSetup.GemsByInfiniteMode == GameSetup.rewardByMode.Constant)
@@ -724,10 +722,10 @@ public class GameManager : MonoBehaviour
             aiEngine = boss.AiEngine;
         }
             
-        var level = new MapPoint.MapPointInfo(MapPoint.MapPointInfo.levelType.Infinite, goldReward, character,
-            customCharacter, expReward, gemsReward, color, UnityEngine.Random.ColorHSV(),
+        var level = new MapPoint.MapPointInfo(MapPoint.MapPointInfo.levelType.Infinite, expReward, character,
+            customCharacter, goldReward, gemsReward, color, UnityEngine.Random.ColorHSV(),
             helmet, left, right, armor, accesory, generatedStats, customAiLevel, randomHair,
-            UnityEngine.Random.ColorHSV(), levelName, aiEngine);
+            UnityEngine.Random.ColorHSV(), stageName, aiEngine);
         // Endless levels take the endless counter as LevelId, so SetAI's table lookup and
         // BackToMap's last-level check both see that counter here.
         level.SetLevelId(infiniteLevel);
@@ -749,18 +747,17 @@ public class GameManager : MonoBehaviour
     , bool inviteGame)
     {
         CharacterInfo customCharacter = null;
-        var levelName = string.Empty;
-        levelName = UFE.config.stages[stageIndex].stageName;
+        var stageName = UFE.config.stages[stageIndex].stageName;
 
         var defaultStats = _gameSetup.StartPlayerUpgrade;
         int expReward = PlayFabManager.Instance.multiplayerSettings.winPoints;
-        int goldReward = PlayFabManager.Instance.multiplayerSettings.winGems;
+        int gemsReward = PlayFabManager.Instance.multiplayerSettings.winGems;
         int loseReward = PlayFabManager.Instance.multiplayerSettings.losePoints;
 
         if (strongerOpponent)
         {
             expReward = PlayFabManager.Instance.multiplayerSettings.winPointsBetterOpponent;
-            goldReward = PlayFabManager.Instance.multiplayerSettings.winGemsBetterOpponent;
+            gemsReward = PlayFabManager.Instance.multiplayerSettings.winGemsBetterOpponent;
             loseReward = PlayFabManager.Instance.multiplayerSettings.losePointsBetterOpponent;
         }
 
@@ -768,16 +765,16 @@ public class GameManager : MonoBehaviour
         if (inviteGame)
         {
             expReward = 0;
-            goldReward = 0;
+            gemsReward = 0;
             loseReward = 0;
         }
 
         var level = new MapPoint.MapPointInfo(MapPoint.MapPointInfo.levelType.Multiplayer, expReward, opponentClass,
             customCharacter,
-            0, goldReward, skinColor, UnityEngine.Random.ColorHSV(),
+            0, gemsReward, skinColor, UnityEngine.Random.ColorHSV(),
             helmet, left, right,
             armor, accessory, defaultStats, 0, hair, hairColor,
-            levelName, AIEngine.BananaAI, colors, loseReward);
+            stageName, AIEngine.BananaAI, colors, loseReward);
         _currentLevel = level;
 
         var data = _gameSetup.Database.GetClassData(SaveManager.Instance.GameData.Class);
@@ -1314,17 +1311,17 @@ public class GameManager : MonoBehaviour
             Destroy(randomFace);
         }
 
-        var upgradeBoost = CurrentLevel.Stats;
+        var opponentStats = CurrentLevel.Stats;
 
         _equipBasePlayer2 = UFE.GetControlsScript(_opponentIndex).GetComponentInChildren<EquipmentBase>();
 
         var customColor = CurrentLevel.EquipmentColor;
-        var customLife = upgradeBoost.Health;
-        var customDamage = upgradeBoost.Damage;
-        var customArmor = upgradeBoost.Armor;
-        var customCritical = upgradeBoost.Critical;
-        var customLifesteal = upgradeBoost.LifeSteal;
-        var customCooldown = upgradeBoost.Cooldown;
+        var customLife = opponentStats.Health;
+        var customDamage = opponentStats.Damage;
+        var customArmor = opponentStats.Armor;
+        var customCritical = opponentStats.Critical;
+        var customLifesteal = opponentStats.LifeSteal;
+        var customCooldown = opponentStats.Cooldown;
         var customLevel = 0;
         // Opponent gear is shown at level 0, except in multiplayer where it is 1. That matches the
         // level-1 gear the player gets in duels.
@@ -1822,8 +1819,8 @@ public class GameManager : MonoBehaviour
                 SaveManager.Instance.GlobalData.HopelessBossPassed = true;
                 SaveManager.Instance.Save(false);
                     
-                var iconContainer = Instantiate(GameSetup.HopelessBossComic.Strip.LoadAsset()) as GameObject;
-                ComicStrip comic = iconContainer.GetComponent<ComicStrip>();
+                var stripObject = Instantiate(GameSetup.HopelessBossComic.Strip.LoadAsset()) as GameObject;
+                ComicStrip comic = stripObject.GetComponent<ComicStrip>();
                 comic.Setup(GameSetup.HopelessBossComic);
     
                 return;
@@ -2055,10 +2052,10 @@ public class GameManager : MonoBehaviour
         FloatingText text = null;
         if (_damageTexts.Count == 0)
         {
-            FloatingText text2 = Instantiate(_gameSetup.DamageText);
-            _damageTexts.Enqueue(text2);
-            text2.transform.SetParent(_textContainer);
-            text2.transform.localScale = Vector2.one;
+            FloatingText newText = Instantiate(_gameSetup.DamageText);
+            _damageTexts.Enqueue(newText);
+            newText.transform.SetParent(_textContainer);
+            newText.transform.localScale = Vector2.one;
         }
 
         text = _damageTexts.Dequeue();
@@ -2106,10 +2103,10 @@ public class GameManager : MonoBehaviour
         public Transform pooledObject;
         public SpawnPool pool;
 
-        public PoolData(Transform pobj, SpawnPool poo)
+        public PoolData(Transform pooledObject, SpawnPool pool)
         {
-            pooledObject = pobj;
-            pool = poo;
+            this.pooledObject = pooledObject;
+            this.pool = pool;
         }
 
         public void Despawn()
@@ -2125,17 +2122,17 @@ public class GameManager : MonoBehaviour
     public PoolData Spawn(GameObject poolObject, Vector3 position, Quaternion rotation, float despawnTime = 0f)
     {
         Transform instance = null;
-        var auxName = poolObject.name;
+        var poolName = poolObject.name;
         SpawnPool pool;
-        if (!PoolManager.Pools.TryGetValue(auxName, out pool))
+        if (!PoolManager.Pools.TryGetValue(poolName, out pool))
         {
-            pool = PoolManager.Pools.Create(auxName);
+            pool = PoolManager.Pools.Create(poolName);
         }
 
         instance = pool.Spawn(poolObject.transform, position, rotation);
         if (despawnTime > 0f)
         {
-            PoolManager.Pools[auxName].Despawn(instance, despawnTime);
+            PoolManager.Pools[poolName].Despawn(instance, despawnTime);
         }
 
         var data = new PoolData(instance, pool);
