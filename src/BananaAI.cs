@@ -602,8 +602,8 @@ public class BananaAI : AbstractInputController
         {
             foreach (var hurtBox in hit.hurtBoxes)
             {
-                float charactersDistance = hurtBox.radius;
-                distance = (distanceFromChars - (charactersDistance * .5f));
+                float hurtBoxRadius = hurtBox.radius;
+                distance = (distanceFromChars - (hurtBoxRadius * .5f));
                 if (distance < 6)
                 {
                     return true;
@@ -625,8 +625,8 @@ public class BananaAI : AbstractInputController
         {
             foreach (var hurtBox in hit.hurtBoxes)
             {
-                float charactersDistance = hurtBox.radius;
-                distance = (distanceFromChars - (charactersDistance * .5f));
+                float hurtBoxRadius = hurtBox.radius;
+                distance = (distanceFromChars - (hurtBoxRadius * .5f));
                 if (distance < nearest)
                 {
                     nearest = distance;

@@ -64,10 +64,10 @@ public class ChestReward : ScriptableObject
         if (hasCurrency)
         {
             // the chance in crystal reward
-            float crystalReward = Random.Range(0f, 0.99f);
+            float crystalRoll = Random.Range(0f, 0.99f);
             // The roll never reaches 0.99, so a _crystalChance of 0.99 or more always gives a
             // crystal.
-            if (crystalReward < _crystalChance)
+            if (crystalRoll < _crystalChance)
                 // get a random crystal
                 rewardCrystal = SaveManager.Instance.Database.Crystals[Random.Range(0, SaveManager.Instance.Database.Crystals.Length)];
             // else, get a random item

@@ -979,9 +979,9 @@ public class EquipmentBase : MonoBehaviour
 
 	private void OnDrawGizmos()
 	{
-		var center = Color.red;
-		center.a = 0.4f;
-		Gizmos.color = center;
+		var color = Color.red;
+		color.a = 0.4f;
+		Gizmos.color = color;
 
 		// The sphere's diameter is Body.Size.
 		Gizmos.DrawSphere(Center, _body.Size * 0.5f);

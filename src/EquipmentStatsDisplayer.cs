@@ -90,11 +90,11 @@ public class EquipmentStatsDisplayer : MonoBehaviour {
         Setup();
         _equipment = equipment;
 
-        string n = string.Empty;
+        string itemName = string.Empty;
         Sprite icon = null; 
         Sprite rankIcon = null; 
         string rank = string.Empty; 
-        string l = string.Empty;
+        string levelText = string.Empty;
         float health = 0f; float damage = 0f; float armor = 0f; float critical = 0f; float lifesteal = 0f; float cooldown = 0f;
         int strenght = 0;
 
@@ -103,11 +103,11 @@ public class EquipmentStatsDisplayer : MonoBehaviour {
         if ( equipment ) {
             var upgrade = equipment.GetStatsByLevel( level );
 
-            n = equipment.Name;
+            itemName = equipment.Name;
             icon = equipment.Icon;
             rankIcon = GameManager.Instance.GameSetup.Database.GetRankData( equipment.Rank ).Icon;
             rank = equipment.Rank.ToString();
-            l = level.ToString();
+            levelText = level.ToString();
             health = upgrade.Health;
             damage = upgrade.Damage;
             armor = upgrade.Armor;
@@ -125,7 +125,7 @@ public class EquipmentStatsDisplayer : MonoBehaviour {
         }
 
         if ( _name ) {
-            _name.text = n;
+            _name.text = itemName;
         }
 
         if ( _icon ) {
@@ -165,7 +165,7 @@ public class EquipmentStatsDisplayer : MonoBehaviour {
         }
         
         if ( _level ) {
-            _level.text = l;
+            _level.text = levelText;
         }
 
         if ( _strength ) {

@@ -176,12 +176,12 @@ public class FileSelectionManager : MonoBehaviour
         // Items are cloned next to the template under its parent. The first clone is set up with
         // null and stands for the no-hair choice, so hair items sit one ahead of their HairStyles
         // index.
-        Transform hairClone = _hairItemTemplate.transform.parent;
-        HairItemUI bald = Instantiate(_hairItemTemplate, hairClone);
+        Transform hairParent = _hairItemTemplate.transform.parent;
+        HairItemUI bald = Instantiate(_hairItemTemplate, hairParent);
         bald.Setup(null);
         for (int i = 0; i < SaveManager.Instance.Database.HairStyles.Length; i++)
         {
-            HairItemUI hair = Instantiate(_hairItemTemplate, hairClone);
+            HairItemUI hair = Instantiate(_hairItemTemplate, hairParent);
             hair.Setup(SaveManager.Instance.Database.HairStyles[i]);
         }
         // The template is hidden only after cloning, so the clones keep whatever active state it
@@ -209,13 +209,13 @@ public class FileSelectionManager : MonoBehaviour
         // The template is turned on while cloning so the clones start active, then turned off
         // again below.
         _classCardTemplate.gameObject.SetActive(true);
-        Transform cardClone = _classCardTemplate.transform.parent;
+        Transform cardParent = _classCardTemplate.transform.parent;
 
         var classes = SaveManager.Instance.Database.Classes;
         _classCards = new ClassCardUI[classes.Length];
         for (int i = 0; i < classes.Length; i++)
         {
-            ClassCardUI clone = Instantiate(_classCardTemplate, cardClone);
+            ClassCardUI clone = Instantiate(_classCardTemplate, cardParent);
             
             GameObject characterPrefab = classes[i].CharacterInfo.characterPrefab;
             GameObject characterPreview =

@@ -150,12 +150,12 @@ public class FriendListViewer : MonoBehaviour
 
 		foreach (var element in PhotonNetwork.Friends)
 		{
-			foreach (var element2 in friendInstances)
+			foreach (var panel in friendInstances)
 			{
-				if (element2.PhotonID == element.Name)
+				if (panel.PhotonID == element.Name)
 				{
 					// Friends already in a room are shown as offline.
-					element2.SetOnline(element.IsOnline && !element.IsInRoom);
+					panel.SetOnline(element.IsOnline && !element.IsInRoom);
 				}
 			}
 		}

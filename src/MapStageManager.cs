@@ -57,10 +57,10 @@ public class MapStageManager : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		int challengerMetion = 0;
+		int normalLevels = 0;
 		int bosses = 0;
 		// Starts at -1 so the first node made gets level id 0; the id runs on across stages.
-		int count = -1;
+		int levelId = -1;
 
 		GameSetup setup = GameManager.Instance.GameSetup;
 		//Creates each stage
@@ -73,23 +73,22 @@ public class MapStageManager : MonoBehaviour
 			//Creates the Levels
 			for (int j = 0; j < positions.Length; j++)
 			{
-				count++;
-				int loops = count;
+				levelId++;
 				bool unlock = true;
 				// Stops filling this stage once the database runs out of levels; later stages
 				// still enter the loop but break at once.
-				if(loops + 1 > GameManager.Instance.GameSetup.Database.Levels.Length)
+				if(levelId + 1 > GameManager.Instance.GameSetup.Database.Levels.Length)
 				{
 					break;
 				}
-				MapPointLevel level = GameManager.Instance.GameSetup.Database.Levels[loops];
+				MapPointLevel level = GameManager.Instance.GameSetup.Database.Levels[levelId];
 				if (!level)
 				{
 					continue;
 				}
 
 				///Should unlock the next level
-				if(loops > SaveManager.Instance.GameData.MapLevel)
+				if(levelId > SaveManager.Instance.GameData.MapLevel)
 				{
 					unlock = false;
 				}
@@ -106,20 +105,20 @@ public class MapStageManager : MonoBehaviour
 				int gems = 0;
 				if (level.Info.LevelType == MapPoint.MapPointInfo.levelType.Normal)
 				{
-					challengerMetion++;
+					normalLevels++;
 					gold = setup.BaseGoldByLevel;
 					gems = setup.BaseGemsByLevel;
 					// Normal levels count apart from bosses. With ExperienceByLevel 10 the third
 					// normal level gives 30 xp; in Multiply mode its gold is base + 2 ×
 					// GoldByLevel, while Constant mode gives the same flat bonus to every level.
-					xp = challengerMetion * setup.ExperienceByLevel;
+					xp = normalLevels * setup.ExperienceByLevel;
 					if (setup.GoldByLevelMode == GameSetup.rewardByMode.Constant)
 					{
 						gold += setup.GoldByLevel;
 					}
 					else if (setup.GoldByLevelMode == GameSetup.rewardByMode.Multiply)
 					{
-						gold += (challengerMetion - 1) * setup.GoldByLevel;
+						gold += (normalLevels - 1) * setup.GoldByLevel;
 					}
 
 					if (setup.GemsByLevelMode == GameSetup.rewardByMode.Constant)
@@ -128,7 +127,7 @@ public class MapStageManager : MonoBehaviour
 					}
 					else if (setup.GemsByLevelMode == GameSetup.rewardByMode.Multiply)
 					{
-						gems += (challengerMetion - 1) * setup.GemsByLevel;
+						gems += (normalLevels - 1) * setup.GemsByLevel;
 					}
 				}
 				else if (level.Info.LevelType == MapPoint.MapPointInfo.levelType.Boss)
@@ -160,11 +159,11 @@ public class MapStageManager : MonoBehaviour
 
 				level.Info.SetRewards(gold, xp, gems);
 
-				point2D.Setup(loops, level , stage);
+				point2D.Setup(levelId, level , stage);
 				if(point2D.Info.AutomaticTitle)
 				{
 					// Shown numbers count from 1 while ids count from 0.
-					point2D.Info.SetName("Level " + (loops + 1));
+					point2D.Info.SetName("Level " + (levelId + 1));
 				}
 				//Characters will face right and not left
 				point2D.transform.localScale = new Vector3(-point2D.transform.localScale.x, point2D.transform.localScale.y, point2D.transform.localScale.z);

@@ -75,19 +75,19 @@ public class NumberText : MonoBehaviour {
     /// Uses unscaled time so counting works while the game is paused.
     /// </summary>
     IEnumerator setValue () {
-        var s = _speed;
-        var v = (float)_value;
-        var oValue = _value;
+        var speed = _speed;
+        var progress = (float)_value;
+        var oldValue = _value;
 
         // Only counts upward; a lower target jumps straight there.
         while ( _value < _newValue ) {
-            oValue = _value;
-            s += _acceleration * Time.unscaledDeltaTime;
-            v += s * Time.unscaledDeltaTime;
-            _value = (int)v;
+            oldValue = _value;
+            speed += _acceleration * Time.unscaledDeltaTime;
+            progress += speed * Time.unscaledDeltaTime;
+            _value = (int)progress;
             UpdateText();
             // Sound and event fire only when the whole-number value changes, not every frame.
-            if ( oValue != _value ) {
+            if ( oldValue != _value ) {
                 if ( _playAudio ) {
                     _sound.Play();
                 }

@@ -150,10 +150,10 @@ public class OfferPanel : MonoBehaviour
                     _counterContainer.SetActive(true);
                 }
                 // Hours is the 0 to 23 component, so any whole days in the span are not shown.
-                var s = System.TimeSpan.FromSeconds(GameManager.Instance.DayTimeLeft);
-                int hours = s.Hours;
-                int min = s.Minutes;
-                int sec = s.Seconds;
+                var timeLeft = System.TimeSpan.FromSeconds(GameManager.Instance.DayTimeLeft);
+                int hours = timeLeft.Hours;
+                int min = timeLeft.Minutes;
+                int sec = timeLeft.Seconds;
 
                 // Rebuild the text only when the second changes, avoiding a new string every
                 // frame.

@@ -76,11 +76,11 @@ public class SliderCopier : MonoBehaviour
         // Larger drops slide more slowly: from 80 to 40, the ratio is 2, so time advances at half
         // _speed. A drop to 0 has no ratio and slides at _speed. Lerp clamps at 1, so the value
         // ends on _to.
-        float difference = _to > 0 ? _from / _to : 1f;
+        float ratio = _to > 0 ? _from / _to : 1f;
 
         while(_slider.value != _target.value)
         {
-            time += Time.deltaTime * (_speed / difference);
+            time += Time.deltaTime * (_speed / ratio);
             _slider.value = Mathf.Lerp(_from, _to, time);
             yield return null;
         }

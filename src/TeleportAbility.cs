@@ -42,10 +42,10 @@ public class TeleportAbility : Ability
         //DEFINE PLAYER POSITION
 
 
-        var _enemyPos = target.transform.position;
-        var _playerPos = target.OpControlsScript.transform.position;
+        var _targetPos = target.transform.position;
+        var _opponentPos = target.OpControlsScript.transform.position;
         // The target counts as facing right while it stands left of its opponent.
-        if (_enemyPos.x > _playerPos.x)
+        if (_targetPos.x > _opponentPos.x)
         {
             isLookingRight = false;
         }
@@ -109,9 +109,9 @@ public class TeleportAbility : Ability
         
         // Grounds the target so that a teleport next to an airborne opponent does not leave it
         // floating.
-        _playerPos.y = 0;
+        _opponentPos.y = 0;
         
         
-        target.transform.position = _playerPos + Vector3.left * _tempDistance;
+        target.transform.position = _opponentPos + Vector3.left * _tempDistance;
     }
 }
