@@ -75,7 +75,7 @@ public class BananaAI : AbstractInputController
             float charMeterAmountPercentage = control.myInfo.currentGaugePoints / control.myInfo.maxGaugePoints;
             // gaugeRequired is a percentage, so a value of 30 becomes 0.3. Against a meter at
             // 0.25, that move is rejected.
-            float moveGaugeAmountPercentage = (MoveInfo).gaugeRequired / 100f;
+            float moveGaugeAmountPercentage = MoveInfo.gaugeRequired / 100f;
             if (moveGaugeAmountPercentage <= charMeterAmountPercentage || moveGaugeAmountPercentage == 0)
             {
                 if (control.MoveSet.GetMoveCooldown(MoveInfo.moveName) <= 0f ||

@@ -898,10 +898,9 @@ public class GameManager : MonoBehaviour
             _controller.gameObject.SetActive(true);
         } 
 
-        var isBoss = false;
         // A level whose opponent class is None counts as a boss here. Endless bosses leave the
         // class at None for this reason.
-        isBoss = _currentLevel.OpponentClass == GameSetup.characterClass.None;
+        var isBoss = _currentLevel.OpponentClass == GameSetup.characterClass.None;
 
         StageTrack trackUsed = null;
         AudioClip track = null;
@@ -1856,7 +1855,7 @@ public class GameManager : MonoBehaviour
                 // Defeat experience is a fraction of the level's experience, truncated. With 200
                 // and a defeat percent of 0.25, 50 is paid. Gold and gems come from the
                 // zero-health star score.
-                exp = (int) ((float) CurrentLevel.Experience * _gameSetup.PlayerLevelProgress.PercentGainedDefeat);
+                exp = (int) (CurrentLevel.Experience * _gameSetup.PlayerLevelProgress.PercentGainedDefeat);
                 gold = lossStars.ExtraGold;
                 gems = lossStars.ExtraGems;
                 Debug.Log("Base Reward With Defeat (Exp: " + exp + ", Gold: " + gold + ", Gems: " + gems + ")");
@@ -2049,7 +2048,6 @@ public class GameManager : MonoBehaviour
             return null;
         }
 
-        FloatingText text = null;
         if (_damageTexts.Count == 0)
         {
             FloatingText newText = Instantiate(_gameSetup.DamageText);
@@ -2058,7 +2056,7 @@ public class GameManager : MonoBehaviour
             newText.transform.localScale = Vector2.one;
         }
 
-        text = _damageTexts.Dequeue();
+        var text = _damageTexts.Dequeue();
         text.gameObject.SetActive(true);
         _spawnedTexts.Add(text);
         return text;
@@ -2121,7 +2119,6 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public PoolData Spawn(GameObject poolObject, Vector3 position, Quaternion rotation, float despawnTime = 0f)
     {
-        Transform instance = null;
         var poolName = poolObject.name;
         SpawnPool pool;
         if (!PoolManager.Pools.TryGetValue(poolName, out pool))
@@ -2129,14 +2126,13 @@ public class GameManager : MonoBehaviour
             pool = PoolManager.Pools.Create(poolName);
         }
 
-        instance = pool.Spawn(poolObject.transform, position, rotation);
+        var instance = pool.Spawn(poolObject.transform, position, rotation);
         if (despawnTime > 0f)
         {
             PoolManager.Pools[poolName].Despawn(instance, despawnTime);
         }
 
-        var data = new PoolData(instance, pool);
-        return data;
+        return new PoolData(instance, pool);
     }
 
     public PoolData Spawn(GameObject poolObject, float despawnTime = 0f)

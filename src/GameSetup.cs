@@ -461,8 +461,6 @@ public class GameSetup : ScriptableObject
     public StatsUpgrade GenerateStats(int strength, float healthArmorMultiplier = 1, bool ignorePercentStats = false)
     {
      
-        StatsUpgrade finalStats;
-
         StatPoint statPoints = StatPoints;
 
         int availablePoints = strength;
@@ -518,9 +516,7 @@ public class GameSetup : ScriptableObject
         // Health goes through RoundToTens, so 94 becomes 90 and 96 becomes 100. Damage and armor
         // are only truncated. The three percent stats are always 0 here, whatever
         // ignorePercentStats was.
-        finalStats = new StatsUpgrade((float)RoundToTens((decimal)(int)healthPointsCost), (int)damagePointsCost, (int)armorPointsCost, criticalPointsCost, lifestealPointsCost, cooldownPointsCost);
-
-        return finalStats;
+        return new StatsUpgrade((float)RoundToTens((decimal)(int)healthPointsCost), (int)damagePointsCost, (int)armorPointsCost, criticalPointsCost, lifestealPointsCost, cooldownPointsCost);
     }
 
     public void GenerateEquipment(int strength, characterClass characterClass, out EquipmentData helmet, out EquipmentData left, out EquipmentData right, out EquipmentData armor, out EquipmentData accessory)
@@ -633,8 +629,6 @@ public class GameSetup : ScriptableObject
     /// </summary>
     public int GetStrengthByStats(StatsUpgrade stats, bool includePercentStats=false)
     {
-        int power = 0;
-
         StatPoint statPoints = StatPoints;
 
         int healthPower = (int)(stats.Health * statPoints.Health);
@@ -652,9 +646,7 @@ public class GameSetup : ScriptableObject
             cooldownPower = (int)(stats.Cooldown * statPoints.Cooldown * 100);
         }
 
-        power = healthPower + damagePower + armorPower + criticalPower + lifestealPower + cooldownPower;
-
-        return power;
+        return healthPower + damagePower + armorPower + criticalPower + lifestealPower + cooldownPower;
     }
 
     private decimal RoundToTens(decimal D)

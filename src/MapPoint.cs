@@ -39,10 +39,9 @@ public class MapPoint : MonoBehaviour, IInteractable
 		{
 			// Empty until Setup has run, so reading this before Setup fails on a null array. A
 			// node with any child renderer currently seen by a camera counts as visible.
-			Renderer[] renderers = _renderers;
-			for (int i = 0; i < renderers.Length; i++)
+			for (int i = 0; i < _renderers.Length; i++)
 			{
-				if(renderers[i].isVisible)
+				if(_renderers[i].isVisible)
 				{
 					return true;
 				}
@@ -56,11 +55,9 @@ public class MapPoint : MonoBehaviour, IInteractable
 	{
 		get
 		{
-			MapPoint mapPoint = null;
 			// Relies on level ids being consecutive; after the last level the lookup is left to
 			// MapManager, so callers should be ready for no result.
-			mapPoint = MapManager.Instance.GetMapPoint(Info.LevelId + 1);
-			return mapPoint;
+			return MapManager.Instance.GetMapPoint(Info.LevelId + 1);
 		}
 	}
 

@@ -69,7 +69,6 @@ public class MapStageManager : MonoBehaviour
 			Stage stage = _stages[i];
 			Vector3[] positions = stage.LevelPositions;
 			Vector3 origin = stage.Container.transform.position;
-			Vector3 currentPos = Vector3.zero;
 			//Creates the Levels
 			for (int j = 0; j < positions.Length; j++)
 			{
@@ -97,7 +96,6 @@ public class MapStageManager : MonoBehaviour
 				MapPoint point2D = Instantiate(GameManager.Instance.GameSetup.MapPointPrefab, stage.Container.transform, true);
 				point2D.transform.position = point;
 				stage.MapPoints.Add(point2D);
-				currentPos = point;
 
 				///Rewards for level
 				int gold = 0;
@@ -225,7 +223,6 @@ public class MapStageManager : MonoBehaviour
 		{
 			Stage stage = _stages[i];
 			Vector3 origin = stage.Container.transform.position;
-			Vector3 currentPos = Vector3.zero;
 			Color color = Color.white;
 			if(stage.LevelPositions!=null)
 			{
@@ -233,7 +230,6 @@ public class MapStageManager : MonoBehaviour
 				{
 					Vector3 position = stage.LevelPositions[j];
 					Vector3 point = origin + position;
-					currentPos = point;
 					color = Color.yellow;
 					Gizmos.color = color;
 					Gizmos.DrawWireSphere(point, 2);

@@ -45,8 +45,7 @@ public class ProjectileRandomAngle : MonoBehaviour
         yield return new WaitForEndOfFrame();
 
         // With the default 45 the result falls in -45..44, since the upper bound is exclusive.
-        var _angle = UFE.Random.Next(-_randomRotation, _randomRotation);
-        _projectile.AddAngle(_angle);
+        _projectile.AddAngle(UFE.Random.Next(-_randomRotation, _randomRotation));
     }
 
 }
