@@ -17,7 +17,7 @@ public class CharacterCreationTests : GameTest
         return (FileSelectionManager.customizationPhase)Wiring.Get(FileSelectionManager.Instance, "_customizationPhase");
     }
 
-    // Job 3: class cards wrap around both ways; the picked look (skin block, hair, hair and weapon
+    // Class cards wrap around both ways; the picked look (skin block, hair, hair and weapon
     // colours) is saved with the class by Select, which starts the game with that slot.
     [Fact]
     public void NewCharacterBrowsesClassesAndSavesThePickedLook()
@@ -81,7 +81,7 @@ public class CharacterCreationTests : GameTest
         Assert.False(Flows.Shows("ClassCard(Clone)"));
     }
 
-    // Job 4: the practice fight runs the shown class in its tutorial gear and closes back to the
+    // The practice fight runs the shown class in its tutorial gear and closes back to the
     // class cards without saving anything.
     [Fact]
     public void PracticeFightUsesTheTutorialGearAndClosesWithoutSaving()
@@ -101,9 +101,10 @@ public class CharacterCreationTests : GameTest
         Assert.False(File.Exists(Path.Combine(SaveDir, "save_0.json")));
     }
 
-    // Job 5 and the palette index scheme: blocks sample each palette group at j / blocks with indexes
-    // running across groups (GameSetup.GetSkinColor(i) is block i); the mode toggle swaps the skin
-    // palette; a block click stores its index, the slider picker then only its mixed colour.
+    // Colour picking and the palette index scheme: blocks sample each palette group at j / blocks
+    // with indexes running across groups (GameSetup.GetSkinColor(i) is block i); the mode toggle
+    // swaps the skin palette; a block click stores its index, the slider picker then only its mixed
+    // colour.
     [Fact]
     public void ColourBlocksSampleThePalettesAndThePickerMixesTheWeaponColour()
     {

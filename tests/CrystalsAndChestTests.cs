@@ -3,7 +3,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 18 (crystals screen) and 19 (chest), and the rules they rest on.</summary>
+/// <summary>The crystals screen and the chest, and the rules they rest on.</summary>
 public class CrystalsAndChestTests : GameTest
 {
     static GameData Data

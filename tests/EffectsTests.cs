@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Stage weather (job 16); damage texts, pools and projectiles (job 17).</summary>
+/// <summary>Stage weather; damage texts, pools and projectiles.</summary>
 public class EffectsTests : GameTest
 {
     /// <summary>Level 2 is on the Castle stage, whose only weather is Snow (no "no weather" roll).</summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using LevelType = MapPoint.MapPointInfo.levelType;
 
-/// <summary>Endless mode (job 11) and duels (job 12), with the rules they rest on.</summary>
+/// <summary>Endless mode and duels, with the rules they rest on.</summary>
 public class EndlessAndDuelTests : GameTest
 {
     private static GameData Save

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Fighter AI (job 13), skills and curses (job 14), gear on characters (job 15).</summary>
+/// <summary>Fighter AI, skills and curses, gear on characters.</summary>
 public class FighterTests : GameTest
 {
     private static ControlsScript Player

@@ -120,7 +120,7 @@ public static class Flows
     }
 
     /// <summary>
-    /// (jobs 10-17 helper) On the map: taps node "Level{number}", starts its fight, closes the
+    /// On the map: taps node "Level{number}", starts its fight, closes the
     /// boost offer and returns once the fight is on ("Fight!"); the player stands still.
     /// </summary>
     public static void StartLevelFight(int number, int seed = 1)

@@ -1,7 +1,7 @@
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 24 (friends): the list from the backend (src/Resources/Backend/Players.json), online states, duel
+/// <summary>Friends: the list from the backend (src/Resources/Backend/Players.json), online states, duel
 /// invites and friend requests by nickname.</summary>
 public class FriendsTests : GameTest
 {

@@ -4,7 +4,7 @@ using Xunit;
 
 public class MapAndFightTests : GameTest
 {
-    // Job 6: header from the save, nodes locked past MapLevel (taps ignored), node info with the
+    // The map: header from the save, nodes locked past MapLevel (taps ignored), node info with the
     // rewards MapStageManager gives Level 1 (Normal: gold 20 + 0 x 10, experience 1 x 30, gems 0 + 1),
     // stars from the save, stage links move to the next stage.
     [Fact]
@@ -30,7 +30,7 @@ public class MapAndFightTests : GameTest
         Assert.False(Flows.Shows("Level1"));
     }
 
-    // Job 7: the map fight puts the saved class in its worn gear with the saved colours, stats from
+    // The map fight puts the saved class in its worn gear with the saved colours, stats from
     // the saved upgrade plus gear times the saved boost, and the level's opponent, stage and AI.
     [Fact]
     public void StoryFightSetsUpTheSavedCharacterAgainstTheLevelOpponent()
@@ -55,7 +55,7 @@ public class MapAndFightTests : GameTest
         Assert.IsType<BananaAI>(UFE.GetController(2).cpuController);
     }
 
-    // Job 8: the +20% boost (50 gold) bought by its button, health texts with the raised life, attack
+    // The fight HUD: the +20% boost (50 gold) bought by its button, health texts with the raised life, attack
     // tiles, pause by button and back key, skill cooldown fill, restart with full health, exit to the map.
     [Fact]
     public void FightHudShowsCountersPausesRestartsAndExitsToTheMap()
@@ -105,7 +105,7 @@ public class MapAndFightTests : GameTest
         Assert.DoesNotContain("Exception", ErrorsOf("wait 0.5"));
     }
 
-    // Job 9: a three-star first win of Level 1 pays 20 + 20 gold, 1 + 1 gems, 30 + 20 experience;
+    // A three-star first win of Level 1 pays 20 + 20 gold, 1 + 1 gems, 30 + 20 experience;
     // that reaches player level 2 (50 gold, 2 gems), unlocks Level 2 and stores the stars; the
     // third fight shows an ad.
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 22 (stats panels) and 23 (settings and messages).</summary>
+/// <summary>Stats panels, settings and messages.</summary>
 public class PanelsAndSettingsTests : GameTest
 {
     static GameData Data

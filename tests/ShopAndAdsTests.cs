@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 20 (daily offer and shop, billing unpaid) and 21 (reward ads and cooldowns).</summary>
+/// <summary>The daily offer and the shop (billing unpaid), reward ads and their cooldowns.</summary>
 public class ShopAndAdsTests : GameTest
 {
     static readonly DateTime Noon = new DateTime(2024, 5, 10, 12, 0, 0);

@@ -12,7 +12,7 @@ public class StartAndSavesTests : GameTest
         return Path.Combine(SaveDir, "save_" + slot + ".json");
     }
 
-    // Job 1: Welcome -> file selection -> a chosen file (new, later saved) opens the game through the
+    // Welcome -> file selection -> a chosen file (new, later saved) opens the game through the
     // Welcome scene; leaving the game goes through the Cleaner scene back to file selection.
     [Fact]
     public void ScenesGoFromWelcomeToTheGameAndBackThroughTheCleaner()
@@ -38,7 +38,7 @@ public class StartAndSavesTests : GameTest
         Assert.Equal(GameSetup.characterClass.Sword, SaveManager.Instance.GameData.Class);
     }
 
-    // Job 2: a used slot shows its progress; delete asks first; a confirm with nothing pending does
+    // A used slot shows its progress; delete asks first; a confirm with nothing pending does
     // nothing; an empty slot opens class selection and is remembered in PlayerPrefs.
     [Fact]
     public void SaveSlotsShowProgressDeleteAfterConfirmationAndRememberTheLastSlot()

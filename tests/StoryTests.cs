@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using LevelType = MapPoint.MapPointInfo.levelType;
 
-/// <summary>Story progression (job 10) and the map's rewards by mode.</summary>
+/// <summary>Story progression and the map's rewards by mode.</summary>
 public class StoryTests : GameTest
 {
     private static GameData Save

@@ -4,7 +4,7 @@ using TypeReferences;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 26: which classes a type field's picker may offer, on the game's own types.</summary>
+/// <summary>Which classes a type field's picker may offer, on the game's own types.</summary>
 public class TypeConstraintTests : GameTest
 {
     [Fact]

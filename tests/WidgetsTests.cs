@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 25 (UI widgets) on the Game scene's objects; the fight HUD is shown as a fight shows it.</summary>
+/// <summary>UI widgets on the Game scene's objects; the fight HUD is shown as a fight shows it.</summary>
 public class WidgetsTests : GameTest
 {
     static void ShowFightHud()
