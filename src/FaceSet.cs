@@ -43,7 +43,7 @@ public class FaceSet : ScriptableObject
             return Pick(_attack);
         }
 
-        if (info && info.lifePoints > 0 && (float)info.currentLifePoints / info.lifePoints <= _lowLife)
+        if (info && info.lifePoints > 0 && info.currentLifePoints / info.lifePoints <= _lowLife)
         {
             return Pick(_hurt);
         }

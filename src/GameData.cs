@@ -512,12 +512,12 @@ public class GameData
     /// <summary>
     /// Puts crystal id (index in Database.Crystals plus one) in an owned weapon; 0 removes it.
     /// </summary>
-    public void SetCrystalEquipment(EquipmentData equipment, int crystal)
+    public void SetCrystalEquipment(EquipmentData equipment, int crystalId)
     {
         OwnedEquipment owned = GetOwned(EquipmentId(equipment));
         if (owned != null)
         {
-            owned.Crystal = crystal;
+            owned.Crystal = crystalId;
         }
     }
 

@@ -36,7 +36,7 @@ public class MapManager : MonoBehaviour
 
     private LevelUnlocker _levelUnlocker;
     private MapPoint.MapPointInfo _selectedLevel;
-    private int _currentStage;
+    private int _currentStageIndex;
     private int _offerCounter;
 
     /// <summary>
@@ -61,7 +61,7 @@ public class MapManager : MonoBehaviour
 
     public MapStageManager.Stage CurrentStage
     {
-        get { return GetStage(_currentStage); }
+        get { return GetStage(_currentStageIndex); }
     }
 
     /// <summary>
@@ -69,7 +69,7 @@ public class MapManager : MonoBehaviour
     /// </summary>
     public MapStageManager.Stage PreviousStage
     {
-        get { return GetStage(_currentStage - 1); }
+        get { return GetStage(_currentStageIndex - 1); }
     }
 
     /// <summary>
@@ -77,7 +77,7 @@ public class MapManager : MonoBehaviour
     /// </summary>
     public MapStageManager.Stage NextStage
     {
-        get { return GetStage(_currentStage + 1); }
+        get { return GetStage(_currentStageIndex + 1); }
     }
 
     private void Awake()
@@ -326,7 +326,7 @@ public class MapManager : MonoBehaviour
     /// </summary>
     public void MoveToStage(Extras.direction direction, transitionType transition)
     {
-        int target = direction == Extras.direction.Next ? _currentStage + 1 : _currentStage - 1;
+        int target = direction == Extras.direction.Next ? _currentStageIndex + 1 : _currentStageIndex - 1;
         if (GetStage(target) == null)
         {
             return;
@@ -376,9 +376,9 @@ public class MapManager : MonoBehaviour
     private void ShowStage(int stage)
     {
         MapStageManager.Stage[] stages = MapStageManager.Instance.Stages;
-        stages[_currentStage].Container.SetActive(false);
-        _currentStage = stage;
-        stages[_currentStage].Container.SetActive(true);
+        stages[_currentStageIndex].Container.SetActive(false);
+        _currentStageIndex = stage;
+        stages[_currentStageIndex].Container.SetActive(true);
 
         if (UIManager.Instance)
         {

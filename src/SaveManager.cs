@@ -137,11 +137,11 @@ public class SaveManager : MonoBehaviour
     {
         bool saved = false;
 
-        string globalData = JsonUtility.ToJson(_globalData, true);
-        if (force || globalData != _savedGlobalData)
+        string globalJson = JsonUtility.ToJson(_globalData, true);
+        if (force || globalJson != _savedGlobalData)
         {
-            File.WriteAllText(GlobalFilePath, globalData);
-            _savedGlobalData = globalData;
+            File.WriteAllText(GlobalFilePath, globalJson);
+            _savedGlobalData = globalJson;
             saved = true;
         }
 
@@ -149,11 +149,11 @@ public class SaveManager : MonoBehaviour
         // it), so only the slot it was loaded or created for is written.
         if (_loadedFileId > -1 && _loadedFileId == SaveFileId)
         {
-            string gameData = JsonUtility.ToJson(_gameData, true);
-            if (force || gameData != _savedGameData)
+            string gameJson = JsonUtility.ToJson(_gameData, true);
+            if (force || gameJson != _savedGameData)
             {
-                File.WriteAllText(SaveFilePath(_loadedFileId), gameData);
-                _savedGameData = gameData;
+                File.WriteAllText(SaveFilePath(_loadedFileId), gameJson);
+                _savedGameData = gameJson;
                 saved = true;
             }
         }

@@ -39,11 +39,11 @@ public static class FileSelectionScene
         // Save slots 0..2: SaveFileN (Select), FileText, FileExist {PlayerLevel, MapLevel, Class, InfiniteLevel, DeleteButton}, FileNoExist.
         Transform filePanel = Wiring.Add<RectTransform>("FilePanel", canvas);
         var slots = new SaveFileUI[3];
-        var blocks = new Animator[3];
-        for (int i = 0; i < 3; i++)
+        var slotAnimators = new Animator[slots.Length];
+        for (int i = 0; i < slots.Length; i++)
         {
             SaveFileUI slot = slots[i] = Wiring.Add<SaveFileUI>("SaveFile" + i, filePanel);
-            blocks[i] = slot.gameObject.AddComponent<Animator>();
+            slotAnimators[i] = slot.gameObject.AddComponent<Animator>();
             Wiring.Persist(slot.gameObject.AddComponent<Button>().onClick, slot, "Select");
             Wiring.Set(slot, "_saveFileId", i);
             Transform exist = Wiring.Add<RectTransform>("FileExist", slot.transform);
@@ -55,7 +55,7 @@ public static class FileSelectionScene
         }
         Wiring.Set(fsm, "_filePanel", filePanel.gameObject);
         Wiring.Set(fsm, "_saveFileUIs", slots);
-        Wiring.Set(fsm, "_blockFiles", blocks);
+        Wiring.Set(fsm, "_blockFiles", slotAnimators);
         Transform deletion = Wiring.Add<RectTransform>("FileDeletionPanel", canvas);
         Wiring.Button("ConfirmDeletionButton", deletion, fsm, "ConfirmFileDeletion");
         Wiring.Set(fsm, "_fileDeletionPanel", deletion.gameObject);

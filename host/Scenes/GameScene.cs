@@ -56,11 +56,11 @@ public static class GameScene
     /// <summary>The map: MapStageManager with two stage containers (nodes, limits for the stage links, transitions).</summary>
     static GameObject BuildMap()
     {
-        var stages = Wiring.Add<MapStageManager>("Map");
-        var list = new MapStageManager.Stage[s_StageNodes.Length];
-        for (int i = 0; i < list.Length; i++)
+        var stageManager = Wiring.Add<MapStageManager>("Map");
+        var stages = new MapStageManager.Stage[s_StageNodes.Length];
+        for (int i = 0; i < stages.Length; i++)
         {
-            Transform container = Wiring.Add<Transform>("Stage" + (i + 1), stages.transform);
+            Transform container = Wiring.Add<Transform>("Stage" + (i + 1), stageManager.transform);
             container.position = new Vector3(i * 40f, 0f, 0f);
             var stage = new MapStageManager.Stage();
             Wiring.Set(stage, "_name", s_StageNames[i]);
@@ -70,11 +70,11 @@ public static class GameScene
             Wiring.Set(stage, "_previousTransition", MapManager.transitionType.Fade);
             Wiring.Set(stage, "_nextTransition", MapManager.transitionType.Fade);
             Wiring.Set(stage, "_levelPositions", Array.ConvertAll(s_StageNodes[i], (x) => new Vector3(x, (x == 0f ? 1f : 0f), 0f)));
-            list[i] = stage;
+            stages[i] = stage;
         }
-        Wiring.Set(stages, "_stages", list);
-        stages.gameObject.AddComponent<MapNodeNames>();
-        return stages.gameObject;
+        Wiring.Set(stageManager, "_stages", stages);
+        stageManager.gameObject.AddComponent<MapNodeNames>();
+        return stageManager.gameObject;
     }
 }
 

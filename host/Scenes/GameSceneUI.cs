@@ -265,14 +265,14 @@ static class GameSceneUI
             preview = model.GetComponent<EquipmentBase>();
         }
         var hairGroup = Wiring.Add<InventoryItemsGroup>("HairGroup", inventory.transform);
-        var toggles = hairGroup.gameObject.AddComponent<ToggleGroup>();
+        var toggleGroup = hairGroup.gameObject.AddComponent<ToggleGroup>();
         Wiring.Set(hairGroup, "_preview", preview);
         Transform choices = Wiring.Make("HairChoices", inventory.transform).transform;
         Hair[] hairs = setup.Database.HairStyles;
         for (int i = 0; i < hairs.Length; i++)
         {
             HairUIItem item = Wiring.AutoWire(Item<HairUIItem>("Hair" + (i + 1), hairGroup.transform));
-            item.Toggle.group = toggles;
+            item.Toggle.group = toggleGroup;
             item.Setup(hairGroup, hairs[i]);
             var choice = Wiring.Add<HairItemUI>("HairChoice" + (i + 1), choices);
             Wiring.Set(choice, "_icon", choice.gameObject.AddComponent<Image>());
