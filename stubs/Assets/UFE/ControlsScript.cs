@@ -11,7 +11,7 @@ public class ControlsScript : MonoBehaviour
         public SpecialSkill instance;
     }
 
-    private static readonly BasicMoves s_noBasicMoves = new BasicMoves();
+    private static readonly BasicMoves s_defaultBasicMoves = new BasicMoves();
     /// <summary>Fighters cannot walk closer than this (distance of their x positions).</summary>
     private const float MinDistance = 1f;
     /// <summary>Seconds after a hit during which the next hit adds to the defender's combo.</summary>
@@ -124,7 +124,7 @@ public class ControlsScript : MonoBehaviour
             {
                 return myInfo.moves[0].basicMoves;
             }
-            return s_noBasicMoves;
+            return s_defaultBasicMoves;
         }
     }
 

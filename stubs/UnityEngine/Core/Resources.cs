@@ -16,7 +16,7 @@ namespace UnityEngine
 
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
         static readonly Dictionary<string, List<Type>> s_Types = new Dictionary<string, List<Type>>();
-        static int s_ScannedAssemblies;
+        static int s_ScannedAssemblyCount;
         static readonly HashSet<string> s_ArtTypes = new HashSet<string>
         {
             "Sprite", "Texture", "Texture2D", "Material", "AudioClip", "RuntimeAnimatorController",
@@ -199,7 +199,7 @@ namespace UnityEngine
         {
             Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
             List<Type> candidates;
-            if (!s_Types.TryGetValue(name, out candidates) || s_ScannedAssemblies != assemblies.Length)
+            if (!s_Types.TryGetValue(name, out candidates) || s_ScannedAssemblyCount != assemblies.Length)
             {
                 ScanTypes(assemblies);
                 s_Types.TryGetValue(name, out candidates);
@@ -219,12 +219,12 @@ namespace UnityEngine
         static void ScanTypes(Assembly[] assemblies)
         {
             s_Types.Clear();
-            s_ScannedAssemblies = assemblies.Length;
+            s_ScannedAssemblyCount = assemblies.Length;
             foreach (Assembly assembly in assemblies)
             {
-                string an = assembly.GetName().Name;
-                if (assembly.IsDynamic || an.StartsWith("System", StringComparison.Ordinal) || an.StartsWith("Microsoft", StringComparison.Ordinal)
-                    || an == "mscorlib" || an == "netstandard" || an.StartsWith("xunit", StringComparison.Ordinal))
+                string assemblyName = assembly.GetName().Name;
+                if (assembly.IsDynamic || assemblyName.StartsWith("System", StringComparison.Ordinal) || assemblyName.StartsWith("Microsoft", StringComparison.Ordinal)
+                    || assemblyName == "mscorlib" || assemblyName == "netstandard" || assemblyName.StartsWith("xunit", StringComparison.Ordinal))
                     continue;
                 Type[] types;
                 try

@@ -24,8 +24,8 @@ namespace UnityEngine
 
             internal static State FromSeed(int seed)
             {
-                // Four words spread from the seed by odd multipliers; a is 0 only when b is 3, so the
-                // state is never all zero.
+                // Four words spread from the seed by odd multipliers; when a is 0 the second word is 3,
+                // so the state is never all zero.
                 uint a = (uint)seed * 2654435769u + 1u;
                 return new State(a, a * 2246822519u + 3u, a * 3266489917u + 5u, a * 668265263u + 7u);
             }
@@ -64,8 +64,7 @@ namespace UnityEngine
         /// <summary>A float in [minInclusive, maxInclusive].</summary>
         public static float Range(float minInclusive, float maxInclusive)
         {
-            float t = value;
-            return minInclusive + (maxInclusive - minInclusive) * t;
+            return minInclusive + (maxInclusive - minInclusive) * value;
         }
 
         /// <summary>An int in [minInclusive, maxExclusive); min itself when both are equal; counts down when max is below min.</summary>
