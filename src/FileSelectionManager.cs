@@ -585,7 +585,7 @@ public class FileSelectionManager : MonoBehaviour
         UFE.SetCPU(1, false);
         UFE.SetCPU(2, true);
         UFE.SetStage(UFE.config.stages[0].stageName);
-        GameManager.Instance.CurrentLevel.SetAI(AIEngine.None);
+        GameManager.Instance.CurrentLevel.SetAiEngine(AIEngine.None);
         UFE.gameMode = GameMode.TrainingRoom;
         GameManager.Instance.BeginGame(false);
     }

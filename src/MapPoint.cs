@@ -712,12 +712,12 @@ public class MapPoint : MonoBehaviour, IInteractable
         #endregion
 
         /// <summary>
-        /// Changes the AI
+        /// Changes the AI engine
         /// </summary>
-        /// <param name="ai"></param>
-        public void SetAI(AIEngine ai)
+        /// <param name="aiEngine"></param>
+        public void SetAiEngine(AIEngine aiEngine)
         {
-            _aiEngine = ai;
+            _aiEngine = aiEngine;
         }
 
 		public void Setup(int levelId, MapPointInfo info, Color skin, Color equipmentColor, bool useWeight, float stunResistance, AIEngine aiEngine)

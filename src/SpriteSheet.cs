@@ -15,9 +15,9 @@ public class SpriteSheet : MonoBehaviour
 
     //============================================
 
-    public void Sprites(Sprite[] sprite)
+    public void Sprites(Sprite[] sprites)
     {
-        _sprites = sprite;
+        _sprites = sprites;
         // The array must hold at least one sprite; its first frame is shown at once.
         _image.overrideSprite = _sprites[0];
     }
